@@ -5,7 +5,6 @@ using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Parameters;
-using ScopeGUI.Services.ScopeGUIService;
 using ScopeGUI.Services;
 using ScopeGUI.Architecture.ScopeModel;
 

@@ -5,7 +5,6 @@ using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 using ScopeGUI.Controller;
 using ScopeGUI.Services;
-using ScopeGUI.Services.ScopeGUIService;
 using ScopeGUI.Architecture.ScopeModel;
 
 namespace ScopeGUI.Architecture

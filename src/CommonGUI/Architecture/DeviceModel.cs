@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using ParametersManager.Architecture;
-using ParametersManager.Valorizations.Errors;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Parameters;
 
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.Controller;
 using ScopeGUI.Services;
-using ScopeGUI.Services.ScopeGUIService;
 
 namespace ScopeGUI.Architecture
 {

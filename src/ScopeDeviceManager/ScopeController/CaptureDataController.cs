@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ScopeGUI.Architecture;
 using ScopeGUI.Architecture.ScopeModel;
-using ScopeGUI.Controller.Data.Enum;
 using ScopeGUI.IView;
 using ScopeGUI.ScopeData;
 using ScopeGUI.Services;
@@ -12,7 +11,7 @@ namespace ScopeGUI.Controller
 {
     public class CaptureDataController : Controller<ICaptureView>
     {
-        private readonly CaptureData captureData;
+        private readonly ScopeData.CaptureData captureData;
         private readonly IDeviceParameterService iDeviceParameterService;
         private readonly IScopeConfiguration iScopeConfiguration;
 
@@ -22,7 +21,7 @@ namespace ScopeGUI.Controller
         private const string PRM = "PRM";
         private const char SPLITTER = '|';
 
-        public CaptureDataController(CaptureData captureData, ServiceManager servicesManager)
+        public CaptureDataController(ScopeData.CaptureData captureData, ServiceManager servicesManager)
             : base(servicesManager)
         {
             this.captureData = captureData;

@@ -207,7 +207,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         {
             switch (scopeType)
             {
-                case ScopeType.Slow:
+                case ScopeType.SlowScope:
                     foreach (SettingParameterInfo settingParameterInfo in iDeviceModel.SlowScopeSettings.ConfigurableParameters)
                     {
                         if (pmPath.Equals(settingParameterInfo.Path))

@@ -33,6 +33,6 @@ namespace ScopeGUI.IView {
         /// </summary>
         /// <param name="triggerData">Used to render the view</param>
         /// <param name="iScopeConfiguration">Has the model data</param>
-        void LoadData(TriggerData triggerData, IScopeConfiguration iScopeConfiguration);
+        void LoadData(ScopeData.TriggerData triggerData, IScopeConfiguration iScopeConfiguration);
     }
 }

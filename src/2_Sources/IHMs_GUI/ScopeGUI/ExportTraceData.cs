@@ -177,7 +177,7 @@ namespace ScopeGUI
         {
             foreach (TraceData item in list)
             {
-                if (item.Type != ScopeTraceType.Unique && item.RealData.Count != 0)
+                if (item.Type != TraceType.Free && item.RealData.Count != 0)
                 {
                     writer.WriteStartElement(TRACE_DATAS);
 
@@ -281,7 +281,7 @@ namespace ScopeGUI
                 int index = 1;
                 foreach (TraceData item in list)
                 {
-                    if ((item.Type != ScopeTraceType.Unique) && item.RealData.Count != 0)
+                    if ((item.Type != TraceType.Free) && item.RealData.Count != 0)
                     {
                         textWriter.WriteLine("----------------------------------------");
 
@@ -343,7 +343,7 @@ namespace ScopeGUI
                 int index = 1;
                 foreach (TraceData item in list)
                 {
-                    if ((item.Type != ScopeTraceType.Unique) && item.RealData.Count != 0)
+                    if ((item.Type != TraceType.Free) && item.RealData.Count != 0)
                     {
                         txtWriter.Write("Parameter " + index + " :  ");
                         txtWriter.Write(commaOperator);
@@ -402,7 +402,7 @@ namespace ScopeGUI
                     int count = 1;
                     foreach (TraceData item in list)
                     {
-                        if ((item.Type != ScopeTraceType.Unique) && item.RealData.Count != 0)
+                        if ((item.Type != TraceType.Free) && item.RealData.Count != 0)
                         {
                             worksheet.Range[8, startIndex].Text = Resources.Export_XL_Parameter;
                             worksheet.Range[8, saveIndex].Text = GetParameterName(item);
@@ -462,7 +462,7 @@ namespace ScopeGUI
                 int index = 1;
                 foreach (TraceData item in list)
                 {
-                    if ((item.Type != ScopeTraceType.Unique) && item.RealData.Count != 0)
+                    if ((item.Type != TraceType.Free) && item.RealData.Count != 0)
                     {
                         textWriter.WriteLine("----------------------------------------");
 

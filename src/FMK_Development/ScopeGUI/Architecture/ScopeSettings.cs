@@ -155,7 +155,7 @@ namespace ScopeGUI.Architecture
             }
 
             var configurableParameterGroup =
-                scopeType == ScopeType.Slow
+                scopeType == ScopeType.SlowScope
                     ? scopeTypeGroup.GetSubgroup(_GrpSlowSettingsParameter)
                     : scopeTypeGroup.GetSubgroup(_GrpFastSettingsParameter);
 

@@ -146,7 +146,7 @@ namespace ScopeGUI.Architecture
             IGroup delayTrigger;
             IGroup filterTrigger;
 
-            if (scopeType == ScopeType.Slow)
+            if (scopeType == ScopeType.SlowScope)
             {
                 triggerParams = scopeTypeG.GetSubgroup(_GrpSlowTriggerParameters);
                 triggerGroup = scopeTypeG.GetSubgroup(_GrpSlowTrigger);

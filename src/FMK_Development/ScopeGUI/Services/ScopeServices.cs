@@ -265,7 +265,7 @@ namespace ScopeGUI.Architecture
                     {
                         string errorMessage = scopeConfig.Acquisition.LastErrorMessage;
                         string errorService = scopeConfig.Acquisition.LastErrorService;
-                        DD.FM.MsgConf msgConf = new DD.FM.MsgConf(DD.FM.MsgIco.Information, DD.FM.MsgStyle.Ok, DD.FM.MsgBt.Ok, Properties.Resources.Message_Title_Info);
+                        DD.FM.MsgConf msgConf = new DD.FM.MsgConf(DD.FM.MsgIco.Information, DD.FM.MsgStyle.Ok, DD.FM.MsgBt.OK, Properties.Resources.Message_Title_Info);
                         var messageToDisplay = new System.Collections.Generic.List<string> { errorService, errorMessage };
                         Services.DialogService.DisplayMessageDialogBox(msgConf, kernel, messageToDisplay);
                     }

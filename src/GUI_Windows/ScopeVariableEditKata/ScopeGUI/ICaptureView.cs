@@ -35,6 +35,6 @@ namespace ScopeGUI.IView
         /// </summary>
         /// <param name="captureData">The <see cref="CaptureData"/></param>
         /// <param name="iScopeConfiguration">The <see cref="IScopeConfiguration"/></param>
-        void LoadData(CaptureData captureData, IScopeConfiguration iScopeConfiguration);
+        void LoadData(ScopeData.CaptureData captureData, IScopeConfiguration iScopeConfiguration);
     }
 }

@@ -118,7 +118,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 IConfiguration secondLevelTrigger1XML;
                 IConfiguration secondLevelTrigger2XML;
 
-                if (this.scopeType == ScopeType.Slow)
+                if (this.scopeType == ScopeType.SlowScope)
                 {
                     firstLevelTriggerXML = this.triggerConfiguration.GetSubConfiguration("Slow" + Type + "Triggers");
                     secondLevelTrigger1XML = firstLevelTriggerXML.GetSubConfiguration("Slow" + Type + "Trigger1");

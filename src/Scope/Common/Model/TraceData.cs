@@ -161,7 +161,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 {
                     this.type = value;
                     this.modelTraceType.ChangeFromString(this, this.type.ToString());
-                    if (this.type == TraceType.Clear)
+                    if (this.type == TraceType.Free)
                     {
                         this.ClearData();
                     }
@@ -417,7 +417,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             set
             {
                 this.traceDisplayType = value;
-                if (this.type == ScopeGUI.TraceType.Clear)
+                if (this.type == ScopeGUI.TraceType.Free)
                 {
                     return;
                 }

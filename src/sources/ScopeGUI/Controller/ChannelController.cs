@@ -4,13 +4,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using ScopeGUI.Architecture;
 using ScopeGUI.Architecture.ScopeModel;
-using ScopeGUI.Business.ScopeServices;
-using ScopeGUI.Files;
 using ScopeGUI.IView;
 using ScopeGUI.Services;
 using ScopeGUI.ScopeData;
-using Syncfusion.XlsIO.Parser.Biff_Records.DataTable;
-using Syncfusion.XlsIO.Parser.Biff_Records.Chart;
 
 namespace ScopeGUI.Controller
 {
@@ -477,7 +473,7 @@ namespace ScopeGUI.Controller
             traceController.View.ClearDataPoints();
             foreach (var trace in iScopeConfiguration.TraceDataList)
             {
-                if (trace.Type != TraceType.None)
+                if (trace.Type != TraceType.Free)
                 {
                     traceController.View.UpdateTraceData(trace.Id, trace.Data);
                 }

@@ -5,8 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using ArchitectureLayer.Architecture;
-using DD.Parameters;
-using GUIManagerLayer;
 using ScopeGUI.Architecture;
 using ScopeGUI.Architecture.ScopeModel;
 using ScopeGUI.IView;
@@ -60,7 +58,7 @@ namespace ScopeGUI.Controller
         /// <summary>
         /// Schema Path
         /// </summary>
-        private const string _ScopeConfigSchemaPath = @".\Schemas\DtmFmk\DeviceDomain\ScopeGUI\ScopeConfig.xsd";
+        private const string _ScopeConfigSchemaPath = "Schemas/DtmFmk/DeviceDomain/ScopeGUI/ScopeConfig.xsd";
 
         /// <summary>
         /// Contains the selected Scope Type.

@@ -119,7 +119,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             IConfiguration scopeConfiguration= model.GetConfiguration(scopeType.ToString());
 
-            IList<IParameter> channelsConfiguration = (scopeType == ScopeType.Slow ? scopeConfiguration.GetSubConfiguration("SlowChannels").GetParameters() : scopeConfiguration.GetSubConfiguration("FastChannels").GetParameters());
+            IList<IParameter> channelsConfiguration = (scopeType == ScopeType.SlowScope ? scopeConfiguration.GetSubConfiguration("SlowChannels").GetParameters() : scopeConfiguration.GetSubConfiguration("FastChannels").GetParameters());
             for (int index = 0; index < channelsConfiguration.Count; index++)
             {
                 ChannelInfo channel = new ChannelInfo(scopeType, channelsConfiguration[index], servicesManager);

@@ -278,6 +278,9 @@ namespace ScopeGUI
                     new DeviceScopeAttributeMapping(this);
                 this.serviceManager.RegisterService<DeviceScopeAttributeMapping>(deviceScopeAttributeMapping); 
                 
+                this.scopeParameterService = new ScopeConfiguration(this.scopeParametersManagerPort, this.kernel.GetFullAbsoluteDataPath(null, string.Empty), this.serviceManager, this.kernel);
+                this.serviceManager.RegisterService<IScopeConfiguration>(this.scopeParameterService);
+                this.scopeParameterService.LoadModel();
                 this.deviceParameterService = new DeviceParameterService(this.devicesTreeParametersManagerPort, this.serviceManager);
                 this.deviceParameterService.OnChanged += this.deviceParameterService_OnChanged;
                 this.serviceManager.RegisterService<IDeviceParameterService>(this.deviceParameterService);
@@ -285,9 +288,6 @@ namespace ScopeGUI
                 IScopeServices scopeService = new ScopeServices(this);
                 this.serviceManager.RegisterService<IScopeServices>(scopeService);
 
-                this.scopeParameterService = new ScopeConfiguration(this.scopeParametersManagerPort, this.kernel.GetFullAbsoluteDataPath(null, string.Empty), this.serviceManager, this.kernel);
-                this.serviceManager.RegisterService<IScopeConfiguration>(this.scopeParameterService);
-                this.scopeParameterService.LoadModel();
                 this.scopeController = new ScopeController(this, this.serviceManager);
 
                 if (this.deviceParameterService.DeviceModels.Count > 0)
