@@ -272,6 +272,14 @@ namespace ScopeGUI.Controller
         }
 
         /// <summary>
+        /// Gets the scope brick, through which the views reach the host.
+        /// </summary>
+        public ScopeGUIBrick Brick
+        {
+            get { return scopeGUIBrick; }
+        }
+
+        /// <summary>
         /// Called when [view set].
         /// </summary>
         protected override void OnViewSet()

@@ -1,0 +1,252 @@
+using System.Drawing;
+using System.Windows.Forms;
+using ScopeGUI.Architecture;
+using ScopeGUI.Architecture.ScopeModel;
+using ScopeGUI.Controller;
+using ScopeGUI.IView;
+
+namespace ScopeGUI.View
+{
+    /// <summary>
+    /// The channel widget: the parameters recorded on the channels (checked when shown), their colour and comment,
+    /// the sampling duration, rate and preset, and the display mode.
+    /// </summary>
+    public class ChannelView : WidgetBase, IChannelView
+    {
+        #region Fields
+
+        /// <summary>
+        /// The colours given to the channels, by channel index.
+        /// </summary>
+        internal static readonly Color[] Palette = { Color.Blue, Color.Red, Color.Green, Color.DarkOrange, Color.Magenta, Color.Teal, Color.Brown, Color.Black };
+
+        private readonly ComboBox color;
+        private readonly ComboBox duration;
+        private readonly ComboBox rate;
+        private readonly ComboBox preset;
+        private readonly ComboBox display;
+        private ChannelController presenter;
+        private ScopeData.ChannelData channelData;
+        private IScopeConfiguration scopeConfiguration;
+
+        #endregion
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ChannelView"/> class.
+        /// </summary>
+        public ChannelView()
+            : base("Channels", "Parameter", "Device")
+        {
+            this.Parameters.CheckBoxes = true;
+            this.Parameters.ItemChecked += (s, e) =>
+            {
+                ParameterInfo info = (ParameterInfo)e.Item.Tag;
+                if (!this.Loading)
+                {
+                    this.presenter.SetChannelEnable(info.Path, info.DeviceName, e.Item.Checked);
+                }
+            };
+            this.Parameters.ItemSelectionChanged += (s, e) =>
+            {
+                ParameterInfo info = (ParameterInfo)e.Item.Tag;
+                this.presenter.ChangeTraceSelection(info.Path, info.DeviceName, e.IsSelected);
+            };
+            this.color = this.AddCombo("Colour", "Name", (s, e) =>
+            {
+                ParameterInfo info = this.SelectedParameter;
+                if (info != null)
+                {
+                    this.presenter.SetChannelColor(info.Path, info.DeviceName, (Color)this.color.SelectedItem);
+                    this.Parameters.SelectedItems[0].ForeColor = (Color)this.color.SelectedItem;
+                }
+            });
+            foreach (Color item in Palette)
+            {
+                this.color.Items.Add(item);
+            }
+
+            this.AddRow(string.Empty, NewButton("Comment", (s, e) => this.AddComment()));
+            this.duration = this.AddCombo("Duration", "Label", (s, e) => this.presenter.SetSamplingDuration(((RateDuration)this.duration.SelectedItem).Value));
+            this.rate = this.AddCombo("Rate", "Label", (s, e) => this.presenter.SetSamplingRate(((RateDuration)this.rate.SelectedItem).Value));
+            this.preset = this.AddCombo("Preset", "Label", (s, e) =>
+            {
+                Preset chosen = (Preset)this.preset.SelectedItem;
+                this.presenter.SetSamplingRate(chosen.Rate);
+                this.presenter.SetSamplingDuration(chosen.Duration);
+                this.presenter.SetSamplingLevel(chosen.Label);
+                this.LoadData(this.channelData, this.scopeConfiguration);
+            });
+            this.display = this.AddCombo("Display", null, (s, e) => this.presenter.SetTraceDisplayMode((TraceDisplayType)this.display.SelectedItem));
+        }
+
+        #region IChannelView
+
+        /// <inheritdoc />
+        public ChannelController Presenter
+        {
+            set
+            {
+                this.presenter = value;
+                value.View = this;
+            }
+        }
+
+        /// <inheritdoc />
+        public override void AddItem()
+        {
+            int max = this.channelData.ScopeMaxParameters;
+            if (max > 0 && this.Parameters.Items.Count >= max)
+            {
+                this.Refuse();
+                return;
+            }
+
+            ChannelParameterInfo info = this.ChooseParameter(this.presenter.GetParameterList()) as ChannelParameterInfo;
+            if (info != null)
+            {
+                if (!this.presenter.AddParameter(info))
+                {
+                    this.Refuse();
+                }
+
+                this.Reload();
+            }
+        }
+
+        /// <inheritdoc />
+        public override void DeleteItem()
+        {
+            ChannelParameterInfo info = this.SelectedParameter as ChannelParameterInfo;
+            if (info != null)
+            {
+                this.RemoveChannel(info);
+            }
+        }
+
+        /// <inheritdoc />
+        public override void EditItem()
+        {
+            ChannelParameterInfo old = this.SelectedParameter as ChannelParameterInfo;
+            ChannelParameterInfo info = old == null ? null : this.ChooseParameter(this.presenter.GetParameterList()) as ChannelParameterInfo;
+            if (info != null && info != old)
+            {
+                if (this.presenter.GetParameter(info.Path, info.DeviceName) != null)
+                {
+                    this.Refuse();
+                    return;
+                }
+
+                this.presenter.ModifyParameter(old, info);
+                this.Reload();
+            }
+        }
+
+        /// <inheritdoc />
+        public void LoadData(ScopeData.ChannelData channelData, IScopeConfiguration iScopeConfiguration)
+        {
+            this.channelData = channelData;
+            this.scopeConfiguration = iScopeConfiguration;
+            SamplingData sampling = iScopeConfiguration.ActiveScope.Sampling;
+            this.Loading = true;
+            bool durationFound = Fill(this.duration, channelData.SupportedDurations, d => d.Value == sampling.Duration);
+            bool rateFound = Fill(this.rate, channelData.SupportedRates, r => r.Value == sampling.Rate);
+            Fill(this.preset, channelData.SupportedPresetRates, p => p.Label == sampling.PresetRate);
+            Fill(this.display, new[] { TraceDisplayType.Time, TraceDisplayType.dyDt, TraceDisplayType.FFT }, t => t == iScopeConfiguration.ActiveDisplayType);
+            for (int i = 0; i < iScopeConfiguration.ActiveScope.Channels.Count; i++)
+            {
+                ChannelInfo channel = iScopeConfiguration.ActiveScope.Channels[i];
+                if (channel.ChannelParamInfo != null)
+                {
+                    if (channel.ChannelParamInfo.ChannelColor.IsEmpty)
+                    {
+                        this.presenter.SetChannelColor(channel.ChannelParamInfo, Palette[i % Palette.Length]);
+                    }
+
+                    if (i < iScopeConfiguration.ChannelLinkList.Count && iScopeConfiguration.ChannelLinkList[i].ActiveTrace == 0)
+                    {
+                        this.presenter.AddChannelInfoToTrace(channel);
+                    }
+                }
+            }
+
+            this.FillList(this.presenter.GetSelectedParameters(), null);
+            foreach (ListViewItem item in this.Parameters.Items)
+            {
+                item.Checked = ((ChannelParameterInfo)item.Tag).ChannelEnabled;
+                item.ForeColor = ((ChannelParameterInfo)item.Tag).ChannelColor;
+            }
+
+            this.Loading = false;
+            if (!durationFound && this.duration.SelectedItem != null)
+            {
+                this.presenter.SetSamplingDuration(((RateDuration)this.duration.SelectedItem).Value);
+            }
+
+            if (!rateFound && this.rate.SelectedItem != null)
+            {
+                this.presenter.SetSamplingRate(((RateDuration)this.rate.SelectedItem).Value);
+            }
+        }
+
+        /// <inheritdoc />
+        public void RemoveTrace(ChannelParameterInfo channelParameterInfo, string traceId)
+        {
+            this.presenter.RemoveTrace(traceId);
+        }
+
+        /// <inheritdoc />
+        public void SelectTrace(string path, string model, string traceId)
+        {
+            foreach (ListViewItem item in this.Parameters.Items)
+            {
+                ParameterInfo info = (ParameterInfo)item.Tag;
+                item.Selected = info.Path == path && info.DeviceName == model;
+            }
+        }
+
+        /// <inheritdoc />
+        public void ChangeDisplayMode(bool timeDisplayMode)
+        {
+            this.display.SelectedItem = timeDisplayMode ? TraceDisplayType.Time : TraceDisplayType.FFT;
+        }
+
+        /// <inheritdoc />
+        public void RemoveChannel(ChannelParameterInfo channelParameterInfo)
+        {
+            this.presenter.RemoveParameter(channelParameterInfo);
+            this.Reload();
+        }
+
+        /// <inheritdoc />
+        public void UnSelectChannels()
+        {
+            this.Parameters.SelectedItems.Clear();
+        }
+
+        #endregion
+
+        /// <inheritdoc />
+        internal override void Reload()
+        {
+            this.presenter.ReloadData();
+        }
+
+        /// <summary>
+        /// Lets the user write the comment of the selected channel's trace (the first channel when none is selected).
+        /// </summary>
+        internal void AddComment()
+        {
+            ListViewItem item = this.Parameters.SelectedItems.Count > 0 ? this.Parameters.SelectedItems[0] : this.Parameters.Items.Count > 0 ? this.Parameters.Items[0] : null;
+            if (item != null)
+            {
+                ChannelParameterInfo info = (ChannelParameterInfo)item.Tag;
+                TraceData trace = this.presenter.GetTraceData(info.Path, info.DeviceName);
+                object[] chosen = ShowDialog(this.Brick, Constants.DialogPanelAddComment, trace == null ? string.Empty : trace.Comments);
+                if (chosen != null)
+                {
+                    this.presenter.AddComment(info, (string)chosen[0]);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Windows.Forms;
+using GUIManager.Architecture;
+
+namespace ScopeGUI.View
+{
+    /// <summary>
+    /// The dialog panel that lets the user choose a parameter in a parameter tree (Constants.DialogPanelSelectParameter).
+    /// Argument: the tree node of a controller's GetParameterList(); result: the ParameterInfo chosen, or null.
+    /// </summary>
+    public class SelectParameterPanel : UserControl, IDialogPanel
+    {
+        private readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SelectParameterPanel"/> class.
+        /// </summary>
+        public SelectParameterPanel()
+        {
+            this.Controls.Add(this.tree);
+        }
+
+        /// <inheritdoc />
+        public void SetArguments(object[] arguments)
+        {
+            this.tree.Nodes.Clear();
+            this.tree.Nodes.Add((TreeNode)arguments[0]);
+            this.tree.ExpandAll();
+        }
+
+        /// <inheritdoc />
+        public object[] GetResults()
+        {
+            return new object[] { this.tree.SelectedNode == null ? null : this.tree.SelectedNode.Tag as ParameterInfo };
+        }
+    }
+}
