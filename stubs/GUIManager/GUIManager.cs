@@ -215,6 +215,7 @@ namespace GUIManager.Architecture
     public class HostWindow : Form
     {
         private readonly Dictionary<string, ToolStripMenuItem> items = new Dictionary<string, ToolStripMenuItem>();
+        private readonly FunctionsManagerPort functions;
         private readonly MenuStrip menu = new MenuStrip();
         private readonly TabControl tabs = new TabControl { Dock = DockStyle.Fill };
 
@@ -228,6 +229,7 @@ namespace GUIManager.Architecture
             this.Controls.Add(this.tabs);
             this.Controls.Add(this.menu);
             this.MainMenuStrip = this.menu;
+            this.functions = functions;
             functions.FunctionStateChanged += this.OnFunctionStateChanged;
         }
 
@@ -251,6 +253,10 @@ namespace GUIManager.Architecture
             item.Click += (s, e) => onClick(item.Checked);
             top.DropDownItems.Add(item);
             this.items[group + "." + function] = item;
+            foreach (string property in new[] { "Status.enabled", "Status.checked" })
+            {
+                this.OnFunctionStateChanged(group, function, property, this.functions.GetFunctionState(group, function, property));
+            }
         }
 
         /// <summary>Shows a held panel in a tab.</summary>
