@@ -18,7 +18,7 @@ namespace Drive
     /// <summary>
     /// Answers the scope services of the ExtraDataPM model. A start records, for each channel of the active scope that names a
     /// device parameter, one point per sampling period from 0 to the duration (x in ms) into the channel's active trace:
-    /// y = v + a * sin(2 * pi * 5 * x / duration + (n - 1) * pi / 2), v the parameter's current Value, a = 2 % of max(|v|, 1),
+    /// y = v + a * sin(2 * pi * 5 * x / D + (n - 1) * pi / 2), D the duration in ms, v the parameter's current Value, a = 2 % of max(|v|, 1),
     /// n the channel number.
     /// </summary>
     public class AcquisitionEngine
