@@ -61,7 +61,6 @@ namespace CommissioningHost
             this.DeviceTree = new TreeElement(DriveId, this.Devices["ATV320"]);
             this.encoderCard = new TreeElement(EncoderCardId, this.Devices["VW3A3420"]);
             this.DeviceTree.AddChild(EncoderCardId, this.encoderCard);
-            this.Engine = new AcquisitionEngine(this.ScopeParametersManager, this.Devices);
             this.Brick = new ScopeGUIBrick();
             this.DefineFunctions();
         }
@@ -87,8 +86,8 @@ namespace CommissioningHost
         /// <summary>Gets the devices' parameters managers, by device name.</summary>
         public Dictionary<string, IParametersManagerPort> Devices { get; }
 
-        /// <summary>Gets the drive's acquisition engine.</summary>
-        public AcquisitionEngine Engine { get; }
+        /// <summary>Gets the drive's acquisition engine (once started).</summary>
+        public AcquisitionEngine Engine { get; private set; }
 
         /// <summary>Loads the bricks and runs their lifecycle.</summary>
         public void Start()
@@ -98,6 +97,9 @@ namespace CommissioningHost
             this.Kernel.Add(new DevicesPMBrick(this.DeviceTree));
             this.Kernel.Add(this.Brick);
             this.Kernel.Start();
+
+            // The drive answers a service within the change that asks it: it listens after the brick's scope services.
+            this.Engine = new AcquisitionEngine(this.ScopeParametersManager, this.Devices);
 
             IScopeView view = (IScopeView)this.ScopePanel;
             this.SetChecked(ScopeFunctionServiceConstants.ScopeChannelService, view.GetWidget<IChannelView>(WidgetType.Channel).IsVisible);
@@ -152,14 +154,28 @@ namespace CommissioningHost
             this.Define("Widgets", ScopeFunctionServiceConstants.ScopeTriggerService, "Trigger", true, c => view.ToggleWidget(WidgetType.Trigger, c));
             this.Define("Widgets", ScopeFunctionServiceConstants.ScopeParameterSettingsService, "Parameter settings", true, c => view.ToggleWidget(WidgetType.Settings, c));
             this.Define("Widgets", ScopeFunctionServiceConstants.ScopeCaptureDataService, "Capture data", true, c => view.ToggleWidget(WidgetType.CaptureData, c));
-            this.Define("Device", "PlugEncoderCard", "Plug the encoder card", false, c => this.DeviceTree.AddChild(EncoderCardId, this.encoderCard));
-            this.Define("Device", "UnplugEncoderCard", "Unplug the encoder card", false, c => this.DeviceTree.RemoveChild(EncoderCardId));
+            this.Define("Device", "PlugEncoderCard", "Plug the encoder card", false, c => this.PlugEncoderCard(true));
+            this.Define("Device", "UnplugEncoderCard", "Unplug the encoder card", false, c => this.PlugEncoderCard(false));
         }
 
         private void Define(string menuName, string function, string text, bool checkOnClick, Action<bool> action)
         {
             this.menu.Add(Tuple.Create(menuName, function, text, checkOnClick));
             this.functions[function] = action;
+        }
+
+        private void PlugEncoderCard(bool plugged)
+        {
+            if (plugged)
+            {
+                this.Devices["VW3A3420"] = (IParametersManagerPort)this.encoderCard.Element;
+                this.DeviceTree.AddChild(EncoderCardId, this.encoderCard);
+            }
+            else
+            {
+                this.DeviceTree.RemoveChild(EncoderCardId);
+                this.Devices.Remove("VW3A3420");
+            }
         }
 
         private void SelectScope(ScopeType scopeType)
