@@ -490,7 +490,7 @@ namespace ScopeGUI.View
                 }
             }
 
-            foreach (TraceData traceData in this.imported.Values)
+            foreach (TraceData traceData in this.imported.Values.Where(t => this.points.ContainsKey(t.Id)))
             {
                 lines.Add(new object[] { string.Empty, traceData.Id, string.IsNullOrEmpty(traceData.Name) ? traceData.ParameterPath : traceData.Name, this.colors[traceData.Id], traceData.Id == this.selectedTrace });
             }
