@@ -392,6 +392,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
         internal void ReloadParameterList(ScopeType scopeType, ServiceManager servicesManager)
         {
+            if (string.IsNullOrEmpty(this.parameterPath)) return;
             var deviceParameterService = servicesManager.GetService<IDeviceParameterService>();
 
             this.triggerParameter = Utility.GetParameterInfoFromDeviceModel<TriggerParameterInfo>(
