@@ -201,7 +201,7 @@ namespace ScopeGUI
                     data.Append("{");
                     foreach (KeyValuePair<double, double> point in item.RealData)
                     {
-                        data.Append(string.Format("({0};{1}),", point.Key.ToString(CultureInfo.InvariantCulture), point.Value.ToString(CultureInfo.InvariantCulture)));
+                        data.Append(string.Format("({0};{1}),", point.Key.ToString("R", CultureInfo.InvariantCulture), point.Value.ToString("R", CultureInfo.InvariantCulture)));
                     }
 
                     if (data.Length > 1)
