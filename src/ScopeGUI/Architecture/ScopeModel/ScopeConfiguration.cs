@@ -477,7 +477,12 @@ namespace ScopeGUI.Architecture.ScopeModel
         /// <summary>Frees every trace and unlinks every channel.</summary>
         public void SetTraceDataToFree()
         {
-            this.ChannelLinkList.ForEach(c => c.ActiveTrace = 0);
+            foreach (ChannelData channelData in this.ChannelLinkList)
+            {
+                channelData.ActiveTrace = 0;
+                channelData.Traces.ToList().ForEach(channelData.Unlink);
+            }
+
             this.TraceDataList.ForEach(this.FreeTrace);
         }
 
@@ -493,7 +498,10 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
         }
 
-        /// <summary>With keep trace, makes each used channel fill its next trace (1 to 4, round); a channel whose active trace is empty keeps it.</summary>
+        /// <summary>
+        /// With keep trace, makes each used channel fill its next trace (1 to 4, round); a channel whose active trace is empty or
+        /// missing fills that one.
+        /// </summary>
         public void IncrementNextActiveTrace()
         {
             if (!this.KeepTrace)
@@ -501,9 +509,10 @@ namespace ScopeGUI.Architecture.ScopeModel
                 return;
             }
 
-            foreach (ChannelData channelData in this.ChannelLinkList.Where(c => c.ActiveTrace > 0 && c.ActiveTraceData != null && c.ActiveTraceData.RealData.Count > 0))
+            foreach (ChannelData channelData in this.ChannelLinkList.Where(c => c.ActiveTrace > 0))
             {
-                int next = (channelData.ActiveTrace % TracesPerChannel) + 1;
+                TraceData active = channelData.ActiveTraceData;
+                int next = active == null || active.RealData.Count == 0 ? channelData.ActiveTrace : (channelData.ActiveTrace % TracesPerChannel) + 1;
                 TraceData traceData = channelData.Traces[next - 1];
                 if (traceData == null || traceData.Type == TraceType.Free)
                 {
@@ -548,6 +557,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                     if (!this.KeepTrace)
                     {
                         this.FreeTrace(traceData);
+                        channelData.Unlink(traceData);
                     }
                     else if (traceData == null || traceData.Type == TraceType.Free)
                     {
@@ -581,16 +591,13 @@ namespace ScopeGUI.Architecture.ScopeModel
             return this.UsedDevices.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
         }
 
-        /// <summary>Unlinks a trace from every channel and frees it: its points and metadata are cleared.</summary>
+        /// <summary>
+        /// Frees a trace: its points and metadata are cleared. A channel may still hold it (callers enumerate Traces while freeing):
+        /// such a slot counts as empty, and GetFreeTrace unlinks the trace when it hands it out again.
+        /// </summary>
         private void FreeTrace(TraceData traceData)
         {
-            if (traceData == null)
-            {
-                return;
-            }
-
-            this.ChannelLinkList.ForEach(c => c.Unlink(traceData));
-            if (traceData.Type != TraceType.Free)
+            if (traceData != null && traceData.Type != TraceType.Free)
             {
                 traceData.Type = TraceType.Free;
                 this.TraceRemoved(this, new TraceRemovedEventArgs(traceData.Id));

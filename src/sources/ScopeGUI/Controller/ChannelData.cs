@@ -104,24 +104,14 @@ namespace ScopeGUI.Controller
             scopeConfiguration.UpdateTraceDataParameterSettings();
         }
 
-        /// <summary>Removes a trace from the channel and frees it; the first trace is only emptied, the channel keeps it.</summary>
+        /// <summary>Removes the points of a trace of the channel; the trace stays linked (Traces is not changed, callers enumerate it).</summary>
         /// <param name="index">The index in Traces, 0 to 3</param>
         public void RemoveTraceData(int index)
         {
-            TraceData traceData = this.traces[index];
-            if (traceData == null)
+            if (this.traces[index] != null)
             {
-                return;
+                this.traces[index].ClearDataPoints();
             }
-
-            if (index == 0)
-            {
-                traceData.ClearDataPoints();
-                return;
-            }
-
-            this.SetTrace(index, null);
-            traceData.Type = TraceType.Free;
         }
 
         /// <summary>Reads the linked traces from the model.</summary>
