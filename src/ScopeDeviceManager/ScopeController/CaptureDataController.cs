@@ -111,7 +111,7 @@ namespace ScopeGUI.Controller
                 {
                     foreach (TreeNode configNode in mainConfigNode.Nodes)
                     {
-                        if (configNode.Nodes.Count == 0 && !nodeToRemoveDictionary.ContainsKey(configNode))
+                        if (configNode.Nodes.Count == 0 && configNode.Tag == null && !nodeToRemoveDictionary.ContainsKey(configNode))
                         {
                             nodeToRemoveDictionary.Add(configNode, mainConfigNode);
                         }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using ScopeGUI.Architecture;
@@ -48,8 +49,12 @@ namespace ScopeGUI.View
             };
             this.Parameters.ItemSelectionChanged += (s, e) =>
             {
-                ParameterInfo info = (ParameterInfo)e.Item.Tag;
+                ChannelParameterInfo info = (ChannelParameterInfo)e.Item.Tag;
                 this.presenter.ChangeTraceSelection(info.Path, info.DeviceName, e.IsSelected);
+                if (e.IsSelected)
+                {
+                    this.color.SelectedIndex = Array.FindIndex(Palette, c => c.ToArgb() == info.ChannelColor.ToArgb());
+                }
             };
             this.color = this.AddCombo("Colour", "Name", (s, e) =>
             {
@@ -148,9 +153,14 @@ namespace ScopeGUI.View
             this.scopeConfiguration = iScopeConfiguration;
             SamplingData sampling = iScopeConfiguration.ActiveScope.Sampling;
             this.Loading = true;
-            bool durationFound = Fill(this.duration, channelData.SupportedDurations, d => d.Value == sampling.Duration);
-            bool rateFound = Fill(this.rate, channelData.SupportedRates, r => r.Value == sampling.Rate);
-            Fill(this.preset, channelData.SupportedPresetRates, p => p.Label == sampling.PresetRate);
+            Fill(this.duration, channelData.SupportedDurations, d => d.Value == sampling.Duration);
+            Fill(this.rate, channelData.SupportedRates, r => r.Value == sampling.Rate);
+            if (!Fill(this.preset, channelData.SupportedPresetRates, p => p.Label == sampling.PresetRate))
+            {
+                this.preset.SelectedIndex = -1;
+            }
+
+            this.color.SelectedIndex = -1;
             Fill(this.display, new[] { TraceDisplayType.Time, TraceDisplayType.dyDt, TraceDisplayType.FFT }, t => t == iScopeConfiguration.ActiveDisplayType);
             for (int i = 0; i < iScopeConfiguration.ActiveScope.Channels.Count; i++)
             {
@@ -177,12 +187,14 @@ namespace ScopeGUI.View
             }
 
             this.Loading = false;
-            if (!durationFound && this.duration.SelectedItem != null)
+
+            // The stored sampling, or the first supported one when none is stored, also sets the trace view's time window.
+            if (this.duration.SelectedItem != null)
             {
                 this.presenter.SetSamplingDuration(((RateDuration)this.duration.SelectedItem).Value);
             }
 
-            if (!rateFound && this.rate.SelectedItem != null)
+            if (this.rate.SelectedItem != null)
             {
                 this.presenter.SetSamplingRate(((RateDuration)this.rate.SelectedItem).Value);
             }

@@ -10,6 +10,7 @@ namespace ScopeGUI.View
     public class SelectParameterPanel : UserControl, IDialogPanel
     {
         private readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
+        private ParameterInfo chosen;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SelectParameterPanel"/> class.
@@ -17,6 +18,9 @@ namespace ScopeGUI.View
         public SelectParameterPanel()
         {
             this.Controls.Add(this.tree);
+
+            // Kept on selection: under Mono the tree loses its selection when the host closes the dialog.
+            this.tree.AfterSelect += (s, e) => this.chosen = e.Node.Tag as ParameterInfo;
         }
 
         /// <inheritdoc />
@@ -30,7 +34,7 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public object[] GetResults()
         {
-            return new object[] { this.tree.SelectedNode == null ? null : this.tree.SelectedNode.Tag as ParameterInfo };
+            return new object[] { (this.tree.SelectedNode == null ? null : this.tree.SelectedNode.Tag as ParameterInfo) ?? this.chosen };
         }
     }
 }

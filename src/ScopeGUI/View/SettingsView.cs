@@ -109,6 +109,7 @@ namespace ScopeGUI.View
         public void LoadData(SettingsData settingsData, IScopeConfiguration iScopeConfiguration, DeviceScopeAttributeMapping scopeAttribMapping)
         {
             this.settingsData = settingsData;
+            this.value.Text = string.Empty;
             this.FillList(this.presenter.GetSelectedParameters(), info => iScopeConfiguration.ActiveScope.SettingsData.ParameterValue((SettingParameterInfo)info));
         }
 

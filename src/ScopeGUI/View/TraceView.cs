@@ -481,7 +481,7 @@ namespace ScopeGUI.View
                 for (int i = 0; i < channelData.Traces.Count && !this.hidden.Contains(channelData.Id); i++)
                 {
                     TraceData traceData = channelData.Traces[i];
-                    if (traceData != null && this.points.ContainsKey(traceData.Id))
+                    if (traceData != null && this.points.ContainsKey(traceData.Id) && this.points[traceData.Id].Count > 0)
                     {
                         int age = (((channelData.ActiveTrace - 1 - i) % channelData.Traces.Count) + channelData.Traces.Count) % channelData.Traces.Count;
                         string name = (channelData.ChannelParamInfo != null ? WidgetBase.Caption(channelData.ChannelParamInfo) : traceData.Name) + (age > 0 ? " (-" + age + ")" : string.Empty);

@@ -141,7 +141,7 @@ namespace ScopeGUI.Controller
                 {
                     foreach (TreeNode parameter in config.Nodes)
                     {
-                        if (parameter.Nodes.Count == 0 && !nodes.ContainsKey(parameter))
+                        if (parameter.Nodes.Count == 0 && parameter.Tag == null && !nodes.ContainsKey(parameter))
                         {
                             nodes.Add(parameter, config);
                         }

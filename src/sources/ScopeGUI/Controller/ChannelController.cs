@@ -186,7 +186,7 @@ namespace ScopeGUI.Controller
                 {
                     foreach (TreeNode configNode in node.Nodes)
                     {
-                        if (configNode.Nodes.Count == 0 && !dictionary.ContainsKey(configNode))
+                        if (configNode.Nodes.Count == 0 && configNode.Tag == null && !dictionary.ContainsKey(configNode))
                         {
                             dictionary.Add(configNode, node);
                         }
