@@ -100,12 +100,6 @@ namespace CommissioningHost
 
             // The drive answers a service within the change that asks it: it listens after the brick's scope services.
             this.Engine = new AcquisitionEngine(this.ScopeParametersManager, this.Devices);
-
-            IScopeView view = (IScopeView)this.ScopePanel;
-            this.SetChecked(ScopeFunctionServiceConstants.ScopeChannelService, view.GetWidget<IChannelView>(WidgetType.Channel).IsVisible);
-            this.SetChecked(ScopeFunctionServiceConstants.ScopeTriggerService, view.GetWidget<ITriggerView>(WidgetType.Trigger).IsVisible);
-            this.SetChecked(ScopeFunctionServiceConstants.ScopeParameterSettingsService, view.GetWidget<ISettingsView>(WidgetType.Settings).IsVisible);
-            this.SetChecked(ScopeFunctionServiceConstants.ScopeCaptureDataService, view.GetWidget<ICaptureView>(WidgetType.CaptureData).IsVisible);
         }
 
         /// <summary>Chooses a function, as its menu item does.</summary>
@@ -141,8 +135,8 @@ namespace CommissioningHost
         private void DefineFunctions()
         {
             IScopeView view = (IScopeView)this.ScopePanel;
-            this.Define("Scope", ScopeFunctionServiceConstants.ScopeSlowService, "Slow scope", false, c => this.SelectScope(ScopeType.SlowScope));
-            this.Define("Scope", ScopeFunctionServiceConstants.ScopeFastService, "Fast scope", false, c => this.SelectScope(ScopeType.FastScope));
+            this.Define("Scope", ScopeFunctionServiceConstants.ScopeSlowService, "Slow scope", false, c => this.Brick.Controller.SelectSlowScope());
+            this.Define("Scope", ScopeFunctionServiceConstants.ScopeFastService, "Fast scope", false, c => this.Brick.Controller.SelectFastScope());
             this.Define("Scope", ScopeFunctionServiceConstants.ScopeFFTConfigurationService, "FFT configuration...", false, c => view.GetFftConfiguration());
             this.Define("Scope", ScopeFunctionServiceConstants.ScopeAddTraceCommentService, "Trace comment...", false, c => view.AddTraceComment());
             this.Define("Scope", ScopeFunctionServiceConstants.ScopeCopyTraceImageService, "Save trace image...", false, c => view.SaveCopyTraceImage());
@@ -176,26 +170,6 @@ namespace CommissioningHost
                 this.DeviceTree.RemoveChild(EncoderCardId);
                 this.Devices.Remove("VW3A3420");
             }
-        }
-
-        private void SelectScope(ScopeType scopeType)
-        {
-            // The two scope functions are a radio pair: the chosen one is checked.
-            this.SetChecked(ScopeFunctionServiceConstants.ScopeSlowService, scopeType == ScopeType.SlowScope);
-            this.SetChecked(ScopeFunctionServiceConstants.ScopeFastService, scopeType == ScopeType.FastScope);
-            if (scopeType == ScopeType.SlowScope)
-            {
-                this.Brick.Controller.SelectSlowScope();
-            }
-            else
-            {
-                this.Brick.Controller.SelectFastScope();
-            }
-        }
-
-        private void SetChecked(string function, bool state)
-        {
-            this.Gui.functionsManagerPort.ChangeFunctionState(ScopeFunctionServiceConstants.SystemFunctions, function, "Status.checked", state.ToString());
         }
 
         /// <summary>Provides the scope parameters manager port.</summary>
