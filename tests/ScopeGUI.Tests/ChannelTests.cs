@@ -1,0 +1,109 @@
+namespace ScopeGUI.Tests
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Windows.Forms;
+
+    using CommissioningHost;
+
+    using ScopeGUI.Architecture.ScopeModel;
+    using ScopeGUI.Controller;
+
+    using Xunit;
+
+    /// <summary>Shows the channels (job 3): their parameters, sampling and display, and the traces they are linked to.</summary>
+    public class ChannelTests
+    {
+        private const string Channel1 = "CFG#FastScope|CFG#FastChannels|PRM#Channel1|ATB#";
+
+        /// <summary>Shows that a parameter added, then changed, in the channel view is stored with its trace link in the scope model, with the sampling and display chosen.</summary>
+        [Fact]
+        public void ChannelsAreStoredInTheScopeModel()
+        {
+            AnsweringDialogs dialogs = new AnsweringDialogs();
+            ScopeHost host = TestHost.Start(dialogs);
+            Control view = Steps.Widget(host, WidgetType.Channel);
+
+            Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
+            Assert.Equal("ATV320", Steps.Model(host, Channel1 + "ParameterDeviceName"));
+            Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Speed", Steps.Model(host, Channel1 + "ParameterPath"));
+            Assert.Equal("1", Steps.Model(host, "CFG#ScopeTraceChannelLinks|PRM#Channel1|ATB#ActiveTrace"));
+            string trace = "CFG#ScopeTraces|PRM#" + Steps.Model(host, "CFG#ScopeTraceChannelLinks|PRM#Channel1|ATB#Trace1") + "|ATB#";
+            Assert.Equal("Acquired", Steps.Model(host, trace + "TraceType"));
+            Assert.Equal("SPD : Motor speed", Steps.List(view).Items.Cast<ListViewItem>().Single().Text);
+
+            Steps.Answer(dialogs, "Current");
+            Steps.Select(host, WidgetType.Channel, 0).EditItem();
+            Steps.Row<ComboBox>(view, "Rate").SelectedIndex = 2;
+            Steps.Row<ComboBox>(view, "Display").SelectedItem = TraceDisplayType.FFT;
+
+            Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Current", Steps.Model(host, Channel1 + "ParameterPath"));
+            trace = "CFG#ScopeTraces|PRM#" + Steps.Model(host, "CFG#ScopeTraceChannelLinks|PRM#Channel1|ATB#Trace1") + "|ATB#";
+            Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Current", Steps.Model(host, trace + "ParameterPath"));
+            Assert.Equal("1000", Steps.Model(host, "CFG#FastScope|PRM#Sampling|ATB#SelectedRate"));
+            Assert.Equal(TraceDisplayType.FFT, host.Brick.ScopeConfiguration.ActiveDisplayType);
+            Assert.Empty(dialogs.Messages);
+        }
+
+        /// <summary>Shows that a parameter already on a channel and a fifth channel are refused with a message.</summary>
+        [Fact]
+        public void DuplicateOrFifthChannelIsRefused()
+        {
+            AnsweringDialogs dialogs = new AnsweringDialogs();
+            ScopeHost host = TestHost.Start(dialogs);
+            foreach (string parameter in new[] { "Speed", "Speed", "Current", "Torque", "DCBusVoltage", "OutputFrequency" })
+            {
+                Steps.Add(host, dialogs, WidgetType.Channel, parameter);
+            }
+
+            Assert.Equal(new[] { "No channel is free.", "No channel is free." }, dialogs.Messages);
+            Assert.Equal(
+                new[] { "Speed", "Current", "Torque", "DCBusVoltage" },
+                Enumerable.Range(1, 4).Select(n => Steps.Model(host, "CFG#FastScope|CFG#FastChannels|PRM#Channel" + n + "|ATB#ParameterPath").Split('#').Last()));
+        }
+
+        /// <summary>Shows that keep trace gives a channel four traces, which the acquisitions fill in turn.</summary>
+        [Fact]
+        public void KeepTraceFillsFourTracesInTurn()
+        {
+            AnsweringDialogs dialogs = new AnsweringDialogs();
+            ScopeHost host = TestHost.Start(dialogs);
+            Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
+            Steps.Find<CheckBox>(Steps.Widget(host, WidgetType.Trace), "Keep trace").Checked = true;
+            ChannelData channel = host.Brick.ScopeConfiguration.ChannelLinkList[0];
+            Assert.Equal(4, channel.Traces.Where(t => t != null && t.Type == TraceType.Acquired).Distinct().Count());
+
+            List<int> filled = new List<int>();
+            for (int i = 0; i < 5; i++)
+            {
+                Steps.Acquire(host);
+                filled.Add(channel.ActiveTrace);
+            }
+
+            Assert.Equal(new[] { 1, 2, 3, 4, 1 }, filled);
+            Assert.All(channel.Traces, t => Assert.NotEmpty(t.Data));
+        }
+
+        /// <summary>Shows that deleting a channel frees its trace and its channel in the scope model.</summary>
+        [Fact]
+        public void DeletingAChannelFreesItsTrace()
+        {
+            AnsweringDialogs dialogs = new AnsweringDialogs();
+            ScopeHost host = TestHost.Start(dialogs);
+            Control view = Steps.Widget(host, WidgetType.Channel);
+            Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
+            Steps.Acquire(host);
+            TraceData trace = host.Brick.ScopeConfiguration.ChannelLinkList[0].ActiveTraceData;
+            Assert.NotEmpty(trace.Data);
+
+            Steps.Select(host, WidgetType.Channel, 0).DeleteItem();
+
+            Assert.Equal(TraceType.Free, trace.Type);
+            Assert.Empty(trace.Data);
+            Assert.Equal(string.Empty, Steps.Model(host, Channel1 + "ParameterPath"));
+            Assert.Equal("0", Steps.Model(host, "CFG#ScopeTraceChannelLinks|PRM#Channel1|ATB#ActiveTrace"));
+            Assert.Empty(Steps.List(view).Items);
+            Assert.Same(trace, host.Brick.ScopeConfiguration.GetFreeTrace());
+        }
+    }
+}
