@@ -84,26 +84,26 @@ namespace ScopeGUI.Tests
             Assert.All(channel.Traces, t => Assert.NotEmpty(t.Data));
         }
 
-        /// <summary>Shows that deleting a channel frees its trace and its channel in the scope model.</summary>
+        /// <summary>Shows that deleting a channel frees its traces (the four of keep trace) and its channel in the scope model.</summary>
         [Fact]
-        public void DeletingAChannelFreesItsTrace()
+        public void DeletingAChannelFreesItsTraces()
         {
             AnsweringDialogs dialogs = new AnsweringDialogs();
             ScopeHost host = TestHost.Start(dialogs);
-            Control view = Steps.Widget(host, WidgetType.Channel);
             Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
+            Steps.Find<CheckBox>(Steps.Widget(host, WidgetType.Trace), "Keep trace").Checked = true;
             Steps.Acquire(host);
-            TraceData trace = host.Brick.ScopeConfiguration.ChannelLinkList[0].ActiveTraceData;
-            Assert.NotEmpty(trace.Data);
+            TraceData[] traces = host.Brick.ScopeConfiguration.ChannelLinkList[0].Traces.ToArray();
+            Assert.NotEmpty(traces[0].Data);
 
             Steps.Select(host, WidgetType.Channel, 0).DeleteItem();
 
-            Assert.Equal(TraceType.Free, trace.Type);
-            Assert.Empty(trace.Data);
+            Assert.All(traces, t => Assert.Equal(TraceType.Free, t.Type));
+            Assert.Empty(traces[0].Data);
             Assert.Equal(string.Empty, Steps.Model(host, Channel1 + "ParameterPath"));
             Assert.Equal("0", Steps.Model(host, "CFG#ScopeTraceChannelLinks|PRM#Channel1|ATB#ActiveTrace"));
-            Assert.Empty(Steps.List(view).Items);
-            Assert.Same(trace, host.Brick.ScopeConfiguration.GetFreeTrace());
+            Assert.Empty(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
+            Assert.Same(traces[0], host.Brick.ScopeConfiguration.GetFreeTrace());
         }
     }
 }

@@ -349,9 +349,10 @@ namespace ScopeGUI.Controller
 
                     traceController.View.RemoveChannel(iScopeConfiguration.ChannelLinkList[counter]);
                     iScopeConfiguration.ChannelLinkList[counter].ActiveTrace = 0;
-                    if (iScopeConfiguration.ChannelLinkList[counter].Traces[0] != null)
+                    foreach (var trace in iScopeConfiguration.ChannelLinkList[counter].Traces)
                     {
-                        iScopeConfiguration.SetFreeTraceByName(iScopeConfiguration.ChannelLinkList[counter].Traces[0].TraceId);
+                        if (trace != null)
+                            iScopeConfiguration.SetFreeTraceByName(trace.TraceId);
                     }
 
                     ConfigureScopeService();
