@@ -179,22 +179,10 @@ namespace ParametersManager.DataAccessLayer
                     attribute = new ListOfStringsAttribute(id, value);
                     break;
                 case "UInt32Enum":
-                    UInt32EnumAttribute unsignedEnum = new UInt32EnumAttribute(id);
-                    foreach (XmlElement code in Codes(element, context))
-                    {
-                        unsignedEnum.AddCode(code.GetAttribute("Id"), uint.Parse(code.GetAttribute("Value"), CultureInfo.InvariantCulture), code.GetAttribute("Display"));
-                    }
-
-                    attribute = unsignedEnum;
+                    attribute = WithCodes(new UInt32EnumAttribute(id), element, context, text => uint.Parse(text, CultureInfo.InvariantCulture));
                     break;
                 case "Int32Enum":
-                    Int32EnumAttribute signedEnum = new Int32EnumAttribute(id);
-                    foreach (XmlElement code in Codes(element, context))
-                    {
-                        signedEnum.AddCode(code.GetAttribute("Id"), int.Parse(code.GetAttribute("Value"), CultureInfo.InvariantCulture), code.GetAttribute("Display"));
-                    }
-
-                    attribute = signedEnum;
+                    attribute = WithCodes(new Int32EnumAttribute(id), element, context, text => int.Parse(text, CultureInfo.InvariantCulture));
                     break;
                 case "CircularQueueOfPairDouble":
                     attribute = new CircularQueueOfPairDoubleAttribute(id, (int)Number(element.GetAttribute("Capacity"), 100000));
@@ -229,10 +217,15 @@ namespace ParametersManager.DataAccessLayer
             return attribute;
         }
 
-        private static IEnumerable<XmlElement> Codes(XmlElement element, Context context)
+        private static EnumAttribute<T> WithCodes<T>(EnumAttribute<T> attribute, XmlElement element, Context context, Func<string, T> number)
         {
             XmlElement source = element.HasAttribute("Enum") ? context.Enums[element.GetAttribute("Enum")] : element;
-            return source.ChildNodes.OfType<XmlElement>().Where(c => c.Name == "Code");
+            foreach (XmlElement code in source.ChildNodes.OfType<XmlElement>().Where(c => c.Name == "Code"))
+            {
+                attribute.AddCode(code.GetAttribute("Id"), number(code.GetAttribute("Value")), code.GetAttribute("Display"));
+            }
+
+            return attribute;
         }
 
         private static IEnumerable<string> Ids(XmlElement element)
