@@ -249,6 +249,7 @@ namespace ScopeGUI.Controller
             }
 
             iScopeConfiguration.ActiveScope.SettingsData.SetParameterValue(parameterInfo);
+            iScopeConfiguration.UpdateTraceDataParameterSettings();
 
             //Configure the data
             ConfigureScopeService();

@@ -1,0 +1,223 @@
+namespace ScopeGUI.Tests
+{
+    using System;
+    using System.Drawing;
+    using System.IO;
+    using System.Linq;
+    using System.Windows.Forms;
+
+    using CommissioningHost;
+
+    using ScopeGUI.Architecture;
+    using ScopeGUI.Architecture.ScopeModel;
+    using ScopeGUI.Controller;
+    using ScopeGUI.IView;
+
+    using Xunit;
+
+    /// <summary>Shows that an acquisition records the drive's samples into the channels' traces, as the trace view starts it.</summary>
+    public class AcquisitionTests : IDisposable
+    {
+        private readonly ScopeSession session = new ScopeSession();
+
+        /// <summary>Ends the session.</summary>
+        public void Dispose()
+        {
+            this.session.Dispose();
+        }
+
+        /// <summary>Shows that a channel added in the channel view and the trace view's Start give the drive's samples in its trace and in the picture.</summary>
+        [Fact]
+        public void StartRecordsTheDriveSamplesInTheChannelTrace()
+        {
+            ChannelData channel = this.session.AddChannel("Speed");
+            this.session.Start();
+
+            // The drive: Speed 1500 rpm with a 2 % ripple of 5 periods over the 10 ms duration, a point every 100 µs.
+            TraceData trace = channel.ActiveTraceData;
+            Assert.Equal(101, trace.RealData.Count);
+            foreach (var point in trace.RealData)
+            {
+                Assert.Equal(1500 + (30 * Math.Sin(Math.PI * point.Key)), point.Value, 6);
+            }
+
+            Assert.Contains("Acquisition complete", ScopeSession.Find<Label>(this.session.TraceView, l => l.Text.StartsWith("Status")).Text);
+            string image = this.session.Choose(ScopeFunctionServiceConstants.ScopeCopyTraceImageService, "trace.png");
+            using (Bitmap bitmap = new Bitmap(image))
+            {
+                int color = channel.ChannelParamInfo.ChannelColor.ToArgb();
+                Assert.Contains(Enumerable.Range(0, bitmap.Width * bitmap.Height), i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).ToArgb() == color);
+            }
+        }
+
+        /// <summary>Shows that a start the drive refuses (no channel chosen) shows the drive's error message.</summary>
+        [Fact]
+        public void AFailedStartShowsTheDriveErrorMessage()
+        {
+            this.session.Start();
+
+            Assert.Contains(this.session.Dialogs.Messages, m => m.Contains("No channel is chosen"));
+            Assert.DoesNotContain(this.session.Configuration.TraceDataList, t => t.RealData.Count > 0);
+        }
+
+        /// <summary>Shows that the dy/dt display gives each point the slope to the next point.</summary>
+        [Fact]
+        public void DyDtDisplayShowsTheSlopeOfTheTrace()
+        {
+            TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            this.session.Start();
+            ScopeSession.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.dyDt)).SelectedItem = TraceDisplayType.dyDt;
+
+            var points = trace.RealData.OrderBy(p => p.Key).ToList();
+            Assert.Equal(points.Count - 1, trace.Data.Count);
+            for (int i = 0; i < points.Count - 1; i++)
+            {
+                Assert.Equal((points[i + 1].Value - points[i].Value) / (points[i + 1].Key - points[i].Key), trace.Data[points[i].Key], 6);
+            }
+        }
+
+        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points.</summary>
+        [Fact]
+        public void FftConfigurationRecomputesTheDisplayWithTheChosenPoints()
+        {
+            TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            this.session.Start();
+            ScopeSession.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.FFT)).SelectedItem = TraceDisplayType.FFT;
+            Assert.Equal(64, trace.Data.Count);
+
+            FftSettings chosen = new FftSettings(0, 256, FftDisplayMode.Linear);
+            this.session.Dialogs.Panels[Constants.DialogPanelFftConfiguration] = a => new object[] { "OK", chosen };
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService);
+
+            Assert.Equal(chosen, this.session.Configuration.FftSetting);
+            Assert.Equal(128, trace.Data.Count);
+
+            // A sampling period of 100 µs: the frequencies go by 10 kHz / 256 points.
+            Assert.Equal(127 * 10000.0 / 256, trace.Data.Keys.Max(), 6);
+        }
+
+        /// <summary>Shows that the FFT configuration is refused when the host does not define its dialog panel.</summary>
+        [Fact]
+        public void FftConfigurationWithoutItsPanelIsRefused()
+        {
+            Assert.Throws<InvalidOperationException>(() => this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService));
+        }
+
+        /// <summary>Shows that an acquired trace carries the parameter settings and the values they had when it was recorded.</summary>
+        [Fact]
+        public void EachAcquiredTraceCarriesTheParameterSettings()
+        {
+            TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            this.session.AnswerParameter("AccelerationTime");
+            ISettingsView settings = this.session.View.GetWidget<ISettingsView>(WidgetType.Settings);
+            settings.AddItem();
+
+            // The value set in the settings view: Mono selects list items once the panel's controls are created, as when shown.
+            this.session.Host.ScopePanel.CreateControl();
+            ScopeSession.Find<ListView>((Control)settings, l => true).Items[0].Selected = true;
+            ScopeSession.Find<TextBox>((Control)settings, t => t.Parent == settings).Text = "7.5";
+            ScopeSession.Find<Button>((Control)settings, b => b.Text == "Set").PerformClick();
+            this.session.Start();
+
+            Assert.Equal(new[] { "ATV320" }, trace.ParametersSettingsDeviceNamesList);
+            Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Control|PRM#AccelerationTime" }, trace.ParametersSettingsPathsList);
+            Assert.Equal(new[] { "7.5" }, trace.ParametersSettingsValuesList);
+        }
+    }
+
+    /// <summary>A started host whose files go to a fresh folder (its working folder too), with the steps the tests share.</summary>
+    internal sealed class ScopeSession : IDisposable
+    {
+        private readonly string previousFolder = Environment.CurrentDirectory;
+
+        /// <summary>Initializes a new instance of the <see cref="ScopeSession"/> class.</summary>
+        public ScopeSession()
+        {
+            this.Folder = Path.Combine(Path.GetTempPath(), "scope-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.Folder);
+            Environment.CurrentDirectory = this.Folder;
+            this.Host = TestHost.Start(this.Dialogs);
+        }
+
+        /// <summary>Gets the dialogs' answers.</summary>
+        public AnsweringDialogs Dialogs { get; } = new AnsweringDialogs();
+
+        /// <summary>Gets the host.</summary>
+        public ScopeHost Host { get; }
+
+        /// <summary>Gets the folder of the files.</summary>
+        public string Folder { get; }
+
+        /// <summary>Gets the scope panel.</summary>
+        public IScopeView View => (IScopeView)this.Host.ScopePanel;
+
+        /// <summary>Gets the trace view.</summary>
+        public Control TraceView => (Control)this.View.GetTraceWidget();
+
+        /// <summary>Gets the channel view.</summary>
+        public Control ChannelView => (Control)this.View.GetWidget<IChannelView>(WidgetType.Channel);
+
+        /// <summary>Gets the scope model.</summary>
+        public IScopeConfiguration Configuration => this.Host.Brick.ScopeConfiguration;
+
+        /// <summary>Finds the first control of a type that matches.</summary>
+        public static T Find<T>(Control root, Func<T, bool> match) where T : Control
+        {
+            return root.Controls.Cast<Control>().Select(c => c as T != null && match((T)c) ? (T)c : Find(c, match)).FirstOrDefault(c => c != null);
+        }
+
+        /// <summary>Makes the parameter dialog choose the drive parameter of that id.</summary>
+        public void AnswerParameter(string parameter)
+        {
+            this.Dialogs.Panels[Constants.DialogPanelSelectParameter] = a => new object[] { "OK", Leaf((TreeNode)a[0], "|PRM#" + parameter) };
+        }
+
+        /// <summary>Adds a drive parameter through the channel view.</summary>
+        /// <returns>The channel link that records it.</returns>
+        public ChannelData AddChannel(string parameter)
+        {
+            this.AnswerParameter(parameter);
+            this.View.GetWidget<IChannelView>(WidgetType.Channel).AddItem();
+            return this.Configuration.ChannelLinkList.First(c => c.ChannelParamInfo != null && c.ChannelParamInfo.Path.EndsWith("|PRM#" + parameter));
+        }
+
+        /// <summary>Clicks the trace view's Start button.</summary>
+        public void Start()
+        {
+            Find<Button>(this.TraceView, b => b.Text == "Start").PerformClick();
+        }
+
+        /// <summary>Chooses a host function, its file dialog answering a file of the folder.</summary>
+        /// <returns>The file, or null.</returns>
+        public string Choose(string function, string fileName = null)
+        {
+            string file = fileName == null ? null : Path.Combine(this.Folder, fileName);
+            if (file != null)
+            {
+                this.Dialogs.Files.Enqueue(file);
+            }
+
+            this.Host.Choose(function);
+            return file;
+        }
+
+        /// <summary>Ends the session and deletes its folder.</summary>
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = this.previousFolder;
+            this.Host.ScopePanel.Dispose();
+            foreach (string file in Directory.GetFiles(this.Folder))
+            {
+                File.SetAttributes(file, FileAttributes.Normal);
+            }
+
+            Directory.Delete(this.Folder, true);
+        }
+
+        private static ParameterInfo Leaf(TreeNode node, string pathEnd)
+        {
+            ParameterInfo info = node.Tag as ParameterInfo;
+            return info != null && info.Path.EndsWith(pathEnd) ? info : node.Nodes.Cast<TreeNode>().Select(n => Leaf(n, pathEnd)).FirstOrDefault(i => i != null);
+        }
+    }
+}
