@@ -599,7 +599,7 @@ namespace ScopeGUI.Controller
             {
                 throw;
             }
-            catch (Exception)
+            catch (Exception exception) when (!(exception is ParameterNotFoundException))
             {
                 throw new InvalidScopeConfigFileException();
             }

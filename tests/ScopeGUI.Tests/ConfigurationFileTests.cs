@@ -1,0 +1,74 @@
+namespace ScopeGUI.Tests
+{
+    using System;
+    using System.Linq;
+    using System.Xml;
+
+    using ScopeGUI.Architecture.ScopeModel;
+
+    using Xunit;
+
+    /// <summary>Shows that a scope configuration saved from the host menu opens back, and that a wrong one is reported.</summary>
+    public class ConfigurationFileTests : IDisposable
+    {
+        private readonly ScopeSession session = new ScopeSession();
+
+        /// <summary>Ends the session.</summary>
+        public void Dispose()
+        {
+            this.session.Dispose();
+        }
+
+        /// <summary>Shows that opening a saved configuration brings back its scope type, channels and sampling.</summary>
+        [Fact]
+        public void SavedConfigurationOpensBackToTheSameSettings()
+        {
+            this.session.AddChannel("Speed");
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeSaveConfigurationService, "scope.cfg");
+            this.session.AddChannel("Current");
+            this.session.Configuration.FastScope.Sampling.Rate = 1000;
+            this.session.Configuration.FastScope.Sampling.Duration = 250000;
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeSlowService);
+
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeOpenConfigurationService, "scope.cfg");
+
+            IScopeConfiguration configuration = this.session.Configuration;
+            Assert.Empty(this.session.Dialogs.Messages);
+            Assert.Equal(ScopeType.FastScope, configuration.ActiveScopeType);
+            Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Speed", null, null, null }, configuration.FastScope.Channels.Select(c => c.ChannelParamInfo?.Path));
+            Assert.Equal(100, configuration.FastScope.Sampling.Rate);
+            Assert.Equal(10000, configuration.FastScope.Sampling.Duration);
+            Assert.Equal(1, configuration.ChannelLinkList[0].ActiveTrace);
+        }
+
+        /// <summary>Shows that a configuration of another device, with an unknown parameter, or not matching the schema is refused.</summary>
+        /// <param name="element">The element changed in a saved configuration (the DtmId, a channel, or one the schema requires).</param>
+        /// <param name="attribute">The attribute changed, or null to remove the element.</param>
+        /// <param name="value">The value given.</param>
+        /// <param name="exception">The exception expected.</param>
+        [Theory]
+        [InlineData("DtmId", "value", "ATV630", typeof(DeviceMismatchException))]
+        [InlineData("FastChannels/Channel1", "ParameterPath", "MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Nothing", typeof(ParameterNotFoundException))]
+        [InlineData("FastScope/CaptureData", null, null, typeof(InvalidScopeConfigFileException))]
+        public void OpeningAWrongConfigurationIsRefused(string element, string attribute, string value, Type exception)
+        {
+            this.session.AddChannel("Speed");
+            string file = this.session.Choose(ScopeFunctionServiceConstants.ScopeSaveConfigurationService, "scope.cfg");
+            XmlDocument document = new XmlDocument();
+            document.Load(file);
+            XmlElement changed = (XmlElement)document.SelectSingleNode("//" + element);
+            if (attribute == null)
+            {
+                changed.ParentNode.RemoveChild(changed);
+            }
+            else
+            {
+                changed.SetAttribute(attribute, value);
+            }
+
+            document.Save(file);
+
+            Assert.Throws(exception, () => this.session.Host.Brick.Controller.OpenConfig(file, true));
+        }
+    }
+}
