@@ -137,7 +137,7 @@ namespace ScopeGUI.Tests
             }
             else
             {
-                pairs = File.ReadAllLines(file).Select(l => l.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries));
+                pairs = File.ReadAllLines(file).Select(l => l.Split(new[] { file.EndsWith(".csv") ? ',' : ' ' }, StringSplitOptions.RemoveEmptyEntries));
             }
 
             double number;
