@@ -31,7 +31,7 @@ namespace ScopeGUI.Tests
         public void StartRecordsTheDriveSamplesInTheChannelTrace()
         {
             ChannelData channel = this.session.AddChannel("Speed");
-            this.session.Start();
+            Steps.Acquire(this.session.Host);
 
             // The drive: Speed 1500 rpm with a 2 % ripple of 5 periods over the 10 ms duration, a point every 100 µs.
             TraceData trace = channel.ActiveTraceData;
@@ -41,7 +41,7 @@ namespace ScopeGUI.Tests
                 Assert.Equal(1500 + (30 * Math.Sin(Math.PI * point.Key)), point.Value, 6);
             }
 
-            Assert.Contains("Acquisition complete", ScopeSession.Find<Label>(this.session.TraceView, l => l.Text.StartsWith("Status")).Text);
+            Assert.Contains("Acquisition complete", Steps.Find<Label>(this.session.TraceView, l => l.Text.StartsWith("Status")).Text);
             string image = this.session.Choose(ScopeFunctionServiceConstants.ScopeCopyTraceImageService, "trace.png");
             using (Bitmap bitmap = new Bitmap(image))
             {
@@ -54,7 +54,7 @@ namespace ScopeGUI.Tests
         [Fact]
         public void AFailedStartShowsTheDriveErrorMessage()
         {
-            this.session.Start();
+            Steps.Acquire(this.session.Host);
 
             Assert.Contains(this.session.Dialogs.Messages, m => m.Contains("No channel is chosen"));
             Assert.DoesNotContain(this.session.Configuration.TraceDataList, t => t.RealData.Count > 0);
@@ -65,8 +65,8 @@ namespace ScopeGUI.Tests
         public void DyDtDisplayShowsTheSlopeOfTheTrace()
         {
             TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
-            this.session.Start();
-            ScopeSession.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.dyDt)).SelectedItem = TraceDisplayType.dyDt;
+            Steps.Acquire(this.session.Host);
+            Steps.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.dyDt)).SelectedItem = TraceDisplayType.dyDt;
 
             var points = trace.RealData.OrderBy(p => p.Key).ToList();
             Assert.Equal(points.Count - 1, trace.Data.Count);
@@ -81,8 +81,8 @@ namespace ScopeGUI.Tests
         public void FftConfigurationRecomputesTheDisplayWithTheChosenPoints()
         {
             TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
-            this.session.Start();
-            ScopeSession.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.FFT)).SelectedItem = TraceDisplayType.FFT;
+            Steps.Acquire(this.session.Host);
+            Steps.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.FFT)).SelectedItem = TraceDisplayType.FFT;
             Assert.Equal(64, trace.Data.Count);
 
             FftSettings chosen = new FftSettings(0, 256, FftDisplayMode.Linear);
@@ -108,16 +108,16 @@ namespace ScopeGUI.Tests
         public void EachAcquiredTraceCarriesTheParameterSettings()
         {
             TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
-            this.session.AnswerParameter("AccelerationTime");
+            Steps.Answer(this.session.Dialogs, "AccelerationTime");
             ISettingsView settings = this.session.View.GetWidget<ISettingsView>(WidgetType.Settings);
             settings.AddItem();
 
             // The value set in the settings view: Mono selects list items once the panel's controls are created, as when shown.
             this.session.Host.ScopePanel.CreateControl();
-            ScopeSession.Find<ListView>((Control)settings, l => true).Items[0].Selected = true;
-            ScopeSession.Find<TextBox>((Control)settings, t => t.Parent == settings).Text = "7.5";
-            ScopeSession.Find<Button>((Control)settings, b => b.Text == "Set").PerformClick();
-            this.session.Start();
+            Steps.Find<ListView>((Control)settings, l => true).Items[0].Selected = true;
+            Steps.Find<TextBox>((Control)settings, t => t.Parent == settings).Text = "7.5";
+            Steps.Find<Button>((Control)settings, b => b.Text == "Set").PerformClick();
+            Steps.Acquire(this.session.Host);
 
             Assert.Equal(new[] { "ATV320" }, trace.ParametersSettingsDeviceNamesList);
             Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Control|PRM#AccelerationTime" }, trace.ParametersSettingsPathsList);
@@ -160,31 +160,13 @@ namespace ScopeGUI.Tests
         /// <summary>Gets the scope model.</summary>
         public IScopeConfiguration Configuration => this.Host.Brick.ScopeConfiguration;
 
-        /// <summary>Finds the first control of a type that matches.</summary>
-        public static T Find<T>(Control root, Func<T, bool> match) where T : Control
-        {
-            return root.Controls.Cast<Control>().Select(c => c as T != null && match((T)c) ? (T)c : Find(c, match)).FirstOrDefault(c => c != null);
-        }
-
-        /// <summary>Makes the parameter dialog choose the drive parameter of that id.</summary>
-        public void AnswerParameter(string parameter)
-        {
-            this.Dialogs.Panels[Constants.DialogPanelSelectParameter] = a => new object[] { "OK", Leaf((TreeNode)a[0], "|PRM#" + parameter) };
-        }
-
         /// <summary>Adds a drive parameter through the channel view.</summary>
         /// <returns>The channel link that records it.</returns>
         public ChannelData AddChannel(string parameter)
         {
-            this.AnswerParameter(parameter);
+            Steps.Answer(this.Dialogs, parameter);
             this.View.GetWidget<IChannelView>(WidgetType.Channel).AddItem();
             return this.Configuration.ChannelLinkList.First(c => c.ChannelParamInfo != null && c.ChannelParamInfo.Path.EndsWith("|PRM#" + parameter));
-        }
-
-        /// <summary>Clicks the trace view's Start button.</summary>
-        public void Start()
-        {
-            Find<Button>(this.TraceView, b => b.Text == "Start").PerformClick();
         }
 
         /// <summary>Chooses a host function, its file dialog answering a file of the folder.</summary>
@@ -214,10 +196,5 @@ namespace ScopeGUI.Tests
             Directory.Delete(this.Folder, true);
         }
 
-        private static ParameterInfo Leaf(TreeNode node, string pathEnd)
-        {
-            ParameterInfo info = node.Tag as ParameterInfo;
-            return info != null && info.Path.EndsWith(pathEnd) ? info : node.Nodes.Cast<TreeNode>().Select(n => Leaf(n, pathEnd)).FirstOrDefault(i => i != null);
-        }
     }
 }

@@ -69,7 +69,7 @@ namespace ScopeGUI.Tests
             AnsweringDialogs dialogs = new AnsweringDialogs();
             ScopeHost host = TestHost.Start(dialogs);
             Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
-            Steps.Find<CheckBox>(Steps.Widget(host, WidgetType.Trace), "Keep trace").Checked = true;
+            Steps.Find<CheckBox>(Steps.Widget(host, WidgetType.Trace), c => c.Text == "Keep trace").Checked = true;
             ChannelData channel = host.Brick.ScopeConfiguration.ChannelLinkList[0];
             Assert.Equal(4, channel.Traces.Where(t => t != null && t.Type == TraceType.Acquired).Distinct().Count());
 
@@ -91,7 +91,7 @@ namespace ScopeGUI.Tests
             AnsweringDialogs dialogs = new AnsweringDialogs();
             ScopeHost host = TestHost.Start(dialogs);
             Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
-            Steps.Find<CheckBox>(Steps.Widget(host, WidgetType.Trace), "Keep trace").Checked = true;
+            Steps.Find<CheckBox>(Steps.Widget(host, WidgetType.Trace), c => c.Text == "Keep trace").Checked = true;
             Steps.Acquire(host);
             TraceData[] traces = host.Brick.ScopeConfiguration.ChannelLinkList[0].Traces.ToArray();
             Assert.NotEmpty(traces[0].Data);

@@ -28,7 +28,7 @@ namespace ScopeGUI.Tests
         public TraceFileTests()
         {
             this.trace = this.session.AddChannel("Speed").ActiveTraceData;
-            this.session.Start();
+            Steps.Acquire(this.session.Host);
         }
 
         /// <summary>Ends the session.</summary>

@@ -31,7 +31,7 @@ namespace ScopeGUI.Tests
             Steps.Select(host, WidgetType.Trigger, 0);
             Steps.Row<ComboBox>(view, "Condition type").SelectedIndex = 1;
             Steps.Row<TextBox>(view, "Level 1").Text = "100";
-            Steps.Find<Button>(view, "Apply").PerformClick();
+            Steps.Find<Button>(view, c => c.Text == "Apply").PerformClick();
             Steps.List(view).Items[0].Checked = false;
 
             Assert.Equal("1000", Steps.Model(host, Conditions.Replace("PRM#Condition", "ATB#SelectedDelay")));
@@ -83,7 +83,7 @@ namespace ScopeGUI.Tests
             Control view = Steps.Widget(host, WidgetType.Settings);
             Steps.Select(host, WidgetType.Settings, 0);
             Steps.Row<TextBox>(view, "Value").Text = "5";
-            Steps.Find<Button>(view, "Set").PerformClick();
+            Steps.Find<Button>(view, c => c.Text == "Set").PerformClick();
             Assert.Equal(5.0, ((IAttribute)host.Devices["ATV320"].GetElement(Path + "|ATB#Value")).AsObject());
             Assert.Equal(5.0, double.Parse(Steps.Model(host, "CFG#FastScope|PRM#ParametersSetting|ATB#ParametersValues"), System.Globalization.CultureInfo.InvariantCulture));
 
