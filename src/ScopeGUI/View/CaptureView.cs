@@ -44,52 +44,19 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void AddItem()
         {
-            int max = this.captureData.ScopeMaxParameters;
-            if (max > 0 && this.Parameters.Items.Count >= max)
-            {
-                this.Refuse();
-                return;
-            }
-
-            CaptureDataParameterInfo info = this.ChooseParameter(this.presenter.GetParameterList()) as CaptureDataParameterInfo;
-            if (info != null)
-            {
-                if (!this.presenter.AddParameter(info))
-                {
-                    this.Refuse();
-                }
-
-                this.presenter.ReloadData();
-            }
+            this.AddChosen<CaptureDataParameterInfo>(this.captureData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.AddParameter);
         }
 
         /// <inheritdoc />
         public override void DeleteItem()
         {
-            CaptureDataParameterInfo info = this.SelectedParameter as CaptureDataParameterInfo;
-            if (info != null)
-            {
-                this.presenter.RemoveParameter(info);
-                this.presenter.ReloadData();
-            }
+            this.DeleteSelected<CaptureDataParameterInfo>(this.presenter.RemoveParameter);
         }
 
         /// <inheritdoc />
         public override void EditItem()
         {
-            CaptureDataParameterInfo old = this.SelectedParameter as CaptureDataParameterInfo;
-            CaptureDataParameterInfo info = old == null ? null : this.ChooseParameter(this.presenter.GetParameterList()) as CaptureDataParameterInfo;
-            if (info != null && info != old)
-            {
-                if (this.presenter.GetParameter(info.Path, info.DeviceName) != null)
-                {
-                    this.Refuse();
-                    return;
-                }
-
-                this.presenter.ModifyParameter(old, info);
-                this.presenter.ReloadData();
-            }
+            this.EditChosen<CaptureDataParameterInfo>(this.presenter.GetParameterList, this.presenter.GetParameter, this.presenter.ModifyParameter);
         }
 
         /// <inheritdoc />

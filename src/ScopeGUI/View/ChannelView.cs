@@ -99,23 +99,7 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void AddItem()
         {
-            int max = this.channelData.ScopeMaxParameters;
-            if (max > 0 && this.Parameters.Items.Count >= max)
-            {
-                this.Refuse();
-                return;
-            }
-
-            ChannelParameterInfo info = this.ChooseParameter(this.presenter.GetParameterList()) as ChannelParameterInfo;
-            if (info != null)
-            {
-                if (!this.presenter.AddParameter(info))
-                {
-                    this.Refuse();
-                }
-
-                this.Reload();
-            }
+            this.AddChosen<ChannelParameterInfo>(this.channelData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.AddParameter);
         }
 
         /// <inheritdoc />
@@ -131,19 +115,7 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void EditItem()
         {
-            ChannelParameterInfo old = this.SelectedParameter as ChannelParameterInfo;
-            ChannelParameterInfo info = old == null ? null : this.ChooseParameter(this.presenter.GetParameterList()) as ChannelParameterInfo;
-            if (info != null && info != old)
-            {
-                if (this.presenter.GetParameter(info.Path, info.DeviceName) != null)
-                {
-                    this.Refuse();
-                    return;
-                }
-
-                this.presenter.ModifyParameter(old, info);
-                this.Reload();
-            }
+            this.EditChosen<ChannelParameterInfo>(this.presenter.GetParameterList, this.presenter.GetParameter, this.presenter.ModifyParameter);
         }
 
         /// <inheritdoc />

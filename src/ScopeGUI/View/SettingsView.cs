@@ -57,52 +57,19 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void AddItem()
         {
-            int max = this.settingsData.ScopeMaxParameters;
-            if (max > 0 && this.Parameters.Items.Count >= max)
-            {
-                this.Refuse();
-                return;
-            }
-
-            SettingParameterInfo info = this.ChooseParameter(this.presenter.GetParameterList()) as SettingParameterInfo;
-            if (info != null)
-            {
-                if (!this.presenter.AddParameter(info))
-                {
-                    this.Refuse();
-                }
-
-                this.presenter.ReloadData();
-            }
+            this.AddChosen<SettingParameterInfo>(this.settingsData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.AddParameter);
         }
 
         /// <inheritdoc />
         public override void DeleteItem()
         {
-            SettingParameterInfo info = this.SelectedParameter as SettingParameterInfo;
-            if (info != null)
-            {
-                this.presenter.RemoveParameter(info);
-                this.presenter.ReloadData();
-            }
+            this.DeleteSelected<SettingParameterInfo>(this.presenter.RemoveParameter);
         }
 
         /// <inheritdoc />
         public override void EditItem()
         {
-            SettingParameterInfo old = this.SelectedParameter as SettingParameterInfo;
-            SettingParameterInfo info = old == null ? null : this.ChooseParameter(this.presenter.GetParameterList()) as SettingParameterInfo;
-            if (info != null && info != old)
-            {
-                if (this.presenter.GetParameter(info.Path, info.DeviceName) != null)
-                {
-                    this.Refuse();
-                    return;
-                }
-
-                this.presenter.ModifyParameter(old, info);
-                this.presenter.ReloadData();
-            }
+            this.EditChosen<SettingParameterInfo>(this.presenter.GetParameterList, this.presenter.GetParameter, this.presenter.ModifyParameter);
         }
 
         /// <inheritdoc />

@@ -166,6 +166,69 @@ namespace ScopeGUI.View
         }
 
         /// <summary>
+        /// Adds a parameter chosen in the tree, when the list has room and the presenter takes it; otherwise tells the user.
+        /// </summary>
+        /// <param name="max">The most parameters (0: no limit)</param>
+        /// <param name="tree">Gives the parameter tree</param>
+        /// <param name="add">Adds the parameter; false when refused</param>
+        protected void AddChosen<T>(int max, Func<TreeNode> tree, Func<T, bool> add) where T : ParameterInfo
+        {
+            if (max > 0 && this.Parameters.Items.Count >= max)
+            {
+                this.Refuse();
+                return;
+            }
+
+            T info = this.ChooseParameter(tree()) as T;
+            if (info != null)
+            {
+                if (!add(info))
+                {
+                    this.Refuse();
+                }
+
+                this.Reload();
+            }
+        }
+
+        /// <summary>
+        /// Replaces the selected parameter by one chosen in the tree, unless the list holds that one already.
+        /// </summary>
+        /// <param name="tree">Gives the parameter tree</param>
+        /// <param name="find">Finds a parameter of the list by path and device name</param>
+        /// <param name="modify">Replaces the old parameter by the new one</param>
+        protected void EditChosen<T>(Func<TreeNode> tree, Func<string, string, T> find, Func<T, T, bool> modify) where T : ParameterInfo
+        {
+            T old = this.SelectedParameter as T;
+            T info = old == null ? null : this.ChooseParameter(tree()) as T;
+            if (info != null && info != old)
+            {
+                if (find(info.Path, info.DeviceName) != null)
+                {
+                    this.Refuse();
+                    return;
+                }
+
+                modify(old, info);
+                this.Reload();
+            }
+        }
+
+        /// <summary>
+        /// Removes the selected parameter.
+        /// </summary>
+        /// <param name="remove">Removes the parameter</param>
+        protected void DeleteSelected<T>(Func<T, bool> remove) where T : ParameterInfo
+        {
+            T info = this.SelectedParameter as T;
+            if (info != null)
+            {
+                remove(info);
+                this.Reload();
+            }
+        }
+
+        /// <summary>
         /// Fills the parameter list.
         /// </summary>
         /// <param name="infos">The parameters</param>
