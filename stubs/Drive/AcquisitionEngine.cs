@@ -1,13 +1,15 @@
 // Stand-in for the drive's scope acquisition: a plain stand-in device that answers the scope services ScopeGUI writes into the
 // ExtraDataPM model (ScopeServices), records the active scope's channels from the current values of its own parameters
 // (the DeviceParameters models of the drive and its sub-devices) into the linked traces, and keeps ScopeAcquisition up to date.
-// The acquisition is synchronous: it is complete when the start request has been answered.
+// The acquisition runs in real time on the window's thread: a timer writes the points whose time has come.
 namespace Drive
 {
     using System;
     using System.Collections.Generic;
+    using System.Diagnostics;
     using System.Globalization;
     using System.Linq;
+    using System.Windows.Forms;
 
     using ParametersManager.Architecture;
     using ParametersManager.Valorizations.Attributes;
@@ -19,7 +21,7 @@ namespace Drive
     /// Answers the scope services of the ExtraDataPM model. A start records, for each channel of the active scope that names a
     /// device parameter, one point per sampling period from 0 to the duration (x in ms) into the channel's active trace:
     /// y = v + a * sin(2 * pi * 5 * x / D + (n - 1) * pi / 2), D the duration in ms, v the parameter's current Value, a = 2 % of max(|v|, 1),
-    /// n the channel number.
+    /// n the channel number. The points are written as their time comes; channels on a device that is not connected are skipped.
     /// </summary>
     public class AcquisitionEngine
     {
@@ -36,6 +38,7 @@ namespace Drive
         private const int ChannelCount = 4;
         private const double RipplePeriods = 5;
         private const double RippleRatio = 0.02;
+        private const int TickInterval = 50;
 
         #endregion
 
@@ -44,6 +47,14 @@ namespace Drive
         private readonly IModel scopeModel;
         private readonly IDictionary<string, IParametersManagerPort> devices;
         private readonly IConfiguration acquisition;
+        private readonly Timer timer = new Timer { Interval = TickInterval };
+        private readonly Stopwatch clock = new Stopwatch();
+        private List<Tuple<int, IAttribute, CircularQueueOfPairDoubleAttribute>> records;
+        private double rate;
+        private double duration;
+        private int count;
+        private int written;
+        private bool percent;
 
         #endregion
 
@@ -60,6 +71,8 @@ namespace Drive
             {
                 services.GetAttribute(service).ValueChanged += this.Service_ValueChanged;
             }
+
+            this.timer.Tick += (sender, e) => this.Record();
         }
 
         #region Services
@@ -108,16 +121,17 @@ namespace Drive
 
             IConfiguration scopeConfiguration = this.scopeModel.GetConfiguration(scope);
             IParameter sampling = scopeConfiguration.GetParameter("Sampling");
-            double rate = Convert.ToDouble(sampling.GetAttribute("SelectedRate").AsObject(), CultureInfo.InvariantCulture);
-            double duration = Convert.ToDouble(sampling.GetAttribute("SelectedDuration").AsObject(), CultureInfo.InvariantCulture);
-            if (rate <= 0 || duration < rate)
+            this.rate = Convert.ToDouble(sampling.GetAttribute("SelectedRate").AsObject(), CultureInfo.InvariantCulture);
+            this.duration = Convert.ToDouble(sampling.GetAttribute("SelectedDuration").AsObject(), CultureInfo.InvariantCulture);
+            if (this.rate <= 0 || this.duration < this.rate)
             {
-                return string.Format(CultureInfo.InvariantCulture, "The sampling rate ({0} µs) and duration ({1} µs) do not allow an acquisition.", rate, duration);
+                return string.Format(CultureInfo.InvariantCulture, "The sampling rate ({0} µs) and duration ({1} µs) do not allow an acquisition.", this.rate, this.duration);
             }
 
-            // Check every channel before anything changes.
+            // Check every channel of a connected device before anything changes.
             IConfiguration channels = scopeConfiguration.GetSubConfiguration(scope.Replace("Scope", "Channels"));
             var records = new List<Tuple<int, IAttribute, CircularQueueOfPairDoubleAttribute>>();
+            string unit = null;
             for (int n = 1; n <= ChannelCount; n++)
             {
                 IParameter channel = channels.GetParameter("Channel" + n);
@@ -131,7 +145,7 @@ namespace Drive
                 IParametersManagerPort device;
                 if (!this.devices.TryGetValue(deviceName, out device))
                 {
-                    return string.Format(CultureInfo.InvariantCulture, "Channel {0}: device {1} is not connected.", n, deviceName);
+                    continue;
                 }
 
                 IAttribute value = (device.GetElement(path) as IParameter)?.GetAttribute("Value");
@@ -147,6 +161,7 @@ namespace Drive
                 }
 
                 records.Add(Tuple.Create(n, value, trace));
+                unit = unit ?? (device.GetElement("MDL#DeviceParameters|GRP#Scope|GRP#" + scope + "|ATB#RemainingRecordingTimeType") as IAttribute)?.AsString();
             }
 
             if (records.Count == 0)
@@ -157,34 +172,55 @@ namespace Drive
             this.Set("StartEnable", "false");
             this.Set("StopEnable", "true");
             this.Set("Run", "true");
-            this.Set("RemainingRecordingTime", "100");
+            this.percent = unit == "%";
+            this.SetRemainingTime(this.duration);
             this.Set("ScopeStateCurrent", "WAITING");
             this.Set("Status", "Waiting for trigger");
             this.Set("ScopeStateCurrent", "TRIGGERING");
             this.Set("Status", "Recording");
-            int count = (int)Math.Floor(duration / rate) + 1;
-            foreach (var record in records)
+            this.records = records;
+            this.count = (int)Math.Floor(this.duration / this.rate) + 1;
+            this.written = 0;
+            records.ForEach(record => record.Item3.Clear(this));
+            this.clock.Restart();
+            this.timer.Start();
+            return null;
+        }
+
+        /// <summary>Writes the points whose time has come, counts the remaining time down, and ends the acquisition with its last point.</summary>
+        private void Record()
+        {
+            double elapsed = this.clock.Elapsed.TotalMilliseconds * 1000;
+            int due = Math.Min(this.count, (int)Math.Floor(elapsed / this.rate) + 1);
+            foreach (var record in this.records)
             {
                 double v = Convert.ToDouble(record.Item2.AsObject(), CultureInfo.InvariantCulture);
                 double amplitude = RippleRatio * Math.Max(Math.Abs(v), 1);
                 double phase = (record.Item1 - 1) * Math.PI / 2;
-                record.Item3.Clear(this);
-                record.Item3.Enqueue(this, Enumerable.Range(0, count).Select(i => i * rate / 1000).Select(
-                    x => new PairDoubleAttribute(x, v + (amplitude * Math.Sin((2 * Math.PI * RipplePeriods * x * 1000 / duration) + phase)))));
+                record.Item3.Enqueue(this, Enumerable.Range(this.written, due - this.written).Select(i => i * this.rate / 1000).Select(
+                    x => new PairDoubleAttribute(x, v + (amplitude * Math.Sin((2 * Math.PI * RipplePeriods * x * 1000 / this.duration) + phase)))));
             }
 
+            this.written = due;
+            if (due < this.count)
+            {
+                this.SetRemainingTime(Math.Max(0, this.duration - elapsed));
+                return;
+            }
+
+            this.timer.Stop();
             this.Set("RemainingRecordingTime", "0");
             this.Set("ScopeStateCurrent", "READY");
             this.Set("Status", "Acquisition complete");
             this.Set("Run", "false");
             this.Set("StopEnable", "false");
             this.Set("StartEnable", "true");
-            return null;
         }
 
-        /// <summary>Sets the stopped state.</summary>
+        /// <summary>Ends the recording, keeping the points recorded so far, and sets the stopped state.</summary>
         private void Stop()
         {
+            this.timer.Stop();
             this.Set("Run", "false");
             this.Set("RemainingRecordingTime", "0");
             this.Set("ScopeStateCurrent", "STOPPED");
@@ -215,6 +251,13 @@ namespace Drive
             string traceId = active >= 1 && active <= 4 ? link.GetAttribute("Trace" + active).AsString() : null;
             IParameter trace = string.IsNullOrEmpty(traceId) ? null : this.scopeModel.GetConfiguration("ScopeTraces").GetParameter(traceId);
             return trace?.GetAttribute("Trace") as CircularQueueOfPairDoubleAttribute;
+        }
+
+        /// <summary>Sets the remaining recording time in the unit of the drive's model: % of the duration, or s.</summary>
+        /// <param name="left">The time left in µs.</param>
+        private void SetRemainingTime(double left)
+        {
+            this.Set("RemainingRecordingTime", Math.Round(this.percent ? 100 * left / this.duration : left / 1e6, 1).ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>Changes a ScopeAcquisition attribute.</summary>

@@ -50,6 +50,25 @@ namespace ScopeGUI.Tests
             }
         }
 
+        /// <summary>Shows that the trace view's Stop ends a slow-scope acquisition as it records, keeping the points recorded so far.</summary>
+        [Fact]
+        public void StopEndsARunningAcquisition()
+        {
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeSlowService);
+            TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            Button start = Steps.Find<Button>(this.session.TraceView, b => b.Text == "Start");
+            Button stop = Steps.Find<Button>(this.session.TraceView, b => b.Text == "Stop");
+            start.PerformClick();
+            Steps.Pump(this.session.Host, 300);
+            Assert.True(stop.Enabled);
+            Assert.False(start.Enabled);
+            stop.PerformClick();
+
+            Assert.Contains("Stopped", Steps.Find<Label>(this.session.TraceView, l => l.Text.StartsWith("Status")).Text);
+            Assert.InRange(trace.RealData.Count, 1, 100);
+            Assert.True(start.Enabled);
+        }
+
         /// <summary>Shows that a start the drive refuses (no channel chosen) shows the drive's error message.</summary>
         [Fact]
         public void AFailedStartShowsTheDriveErrorMessage()

@@ -136,17 +136,23 @@ namespace ScopeGUI.Tests
             ScopeHost host = TestHost.Start(dialogs);
             IDeviceParameterService devices = host.Brick.ServicesManager.GetService<IDeviceParameterService>();
             host.Choose(ScopeFunctionServiceConstants.ScopeSlowService);
+            Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
             Steps.Add(host, dialogs, WidgetType.Channel, "Position");
 
             host.Choose("UnplugEncoderCard");
             Assert.Equal(4, devices.SlowScopeCapabilities.MaxSupportedChannels);
             Assert.Equal("ATV320", host.Brick.ScopeConfiguration.UsedDevices);
-            Assert.Empty(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
+            Assert.Single(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
+
+            // The drive's channel is recorded; the card's channel is skipped.
+            Steps.Acquire(host);
+            Assert.Empty(dialogs.Messages);
+            Assert.Equal(101, host.Brick.ScopeConfiguration.ChannelLinkList[0].ActiveTraceData.RealData.Count);
 
             host.Choose("PlugEncoderCard");
             Assert.Equal(2, devices.SlowScopeCapabilities.MaxSupportedChannels);
             Assert.Equal("ATV320,VW3A3420", host.Brick.ScopeConfiguration.UsedDevices);
-            Assert.Single(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
+            Assert.Equal(2, Steps.List(Steps.Widget(host, WidgetType.Channel)).Items.Count);
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeSlowService, "Status.checked"));
         }
 

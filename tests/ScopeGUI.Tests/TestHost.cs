@@ -146,11 +146,25 @@ namespace ScopeGUI.Tests
             return parent.Controls.Cast<Control>().Select(c => c is T && match((T)c) ? (T)c : Find(c, match)).FirstOrDefault(c => c != null);
         }
 
-        /// <summary>Runs an acquisition with the trace view's Start button.</summary>
+        /// <summary>Runs an acquisition with the trace view's Start button, pumping the window's messages until it has ended (at most 30 s).</summary>
         /// <param name="host">The host.</param>
         internal static void Acquire(ScopeHost host)
         {
             Find<Button>(Widget(host, WidgetType.Trace), b => b.Text == "Start").PerformClick();
+            Pump(host, 30000);
+        }
+
+        /// <summary>Pumps the window's messages while the acquisition runs, for at most a time.</summary>
+        /// <param name="host">The host.</param>
+        /// <param name="milliseconds">The time limit in ms.</param>
+        internal static void Pump(ScopeHost host, int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (host.Brick.ScopeConfiguration.Acquisition.Run && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(5);
+            }
         }
 
         /// <summary>Reads an attribute of the scope model.</summary>
