@@ -98,6 +98,18 @@ namespace ScopeGUI.Tests
             Assert.DoesNotContain(this.session.Configuration.TraceDataList, t => t.Type == TraceType.Imported);
         }
 
+        /// <summary>Shows that an import of a .ps3trace file that is not XML is refused with a message.</summary>
+        [Fact]
+        public void ImportOfAFileThatIsNotATraceFileIsRefused()
+        {
+            File.Copy(this.session.Choose(ScopeFunctionServiceConstants.ScopeExportService, "traces.txt"), Path.Combine(this.session.Folder, "x.ps3trace"));
+
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeImportService, "x.ps3trace");
+
+            Assert.Contains(this.session.Dialogs.Messages, m => m.Contains("not a valid trace file"));
+            Assert.DoesNotContain(this.session.Configuration.TraceDataList, t => t.Type == TraceType.Imported);
+        }
+
         /// <summary>Shows that the trace comment written in its dialog is stored on the trace and exported, and that the trace picture is saved.</summary>
         [Fact]
         public void CommentIsStoredAndExportedAndThePictureSaved()

@@ -334,7 +334,16 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
 
             XmlDocument document = new XmlDocument { XmlResolver = null };
-            document.Load(fileName);
+            try
+            {
+                document.Load(fileName);
+            }
+            catch (XmlException)
+            {
+                DialogService.DisplayMessageDialogBox(new DD.FM.MsgConf(DD.FM.MsgIco.Critical, DD.FM.MsgStyle.Modal, DD.FM.MsgBt.OK, Resources.Message_Title_Error), this.kernel, new List<string> { "The file is not a valid trace file." });
+                return false;
+            }
+
             foreach (XmlElement element in document.SelectNodes("ScopeTraces/TraceDatas"))
             {
                 TraceData traceData = this.GetFreeTrace();
