@@ -2,6 +2,7 @@ namespace ScopeGUI.Tests
 {
     using System;
     using System.Linq;
+    using System.Windows.Forms;
     using System.Xml;
 
     using ScopeGUI.Architecture.ScopeModel;
@@ -52,6 +53,24 @@ namespace ScopeGUI.Tests
         [InlineData("FastScope/CaptureData", null, null, typeof(InvalidScopeConfigFileException))]
         public void OpeningAWrongConfigurationIsRefused(string element, string attribute, string value, Type exception)
         {
+            string file = this.SaveChanged(element, attribute, value);
+
+            Assert.Throws(exception, () => this.session.Host.Brick.Controller.OpenConfig(file, true));
+        }
+
+        /// <summary>Shows that after a refused configuration the channel view shows the channels the scope model holds.</summary>
+        [Fact]
+        public void ARefusedConfigurationLeavesTheChannelViewShowingTheScopeModel()
+        {
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeOpenConfigurationService, this.SaveChanged("FastChannels/Channel1", "ParameterPath", "MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Nothing"));
+
+            Assert.StartsWith("Parameter not found", Assert.Single(this.session.Dialogs.Messages));
+            Assert.Equal(this.session.Configuration.FastScope.Channels.Select(c => c.ChannelParamInfo).Where(i => i != null), Steps.List(this.session.ChannelView).Items.Cast<ListViewItem>().Select(i => i.Tag));
+        }
+
+        /// <summary>Saves a configuration with the speed on a channel, then changes an element of the file.</summary>
+        private string SaveChanged(string element, string attribute, string value)
+        {
             this.session.AddChannel("Speed");
             string file = this.session.Choose(ScopeFunctionServiceConstants.ScopeSaveConfigurationService, "scope.cfg");
             XmlDocument document = new XmlDocument();
@@ -67,8 +86,7 @@ namespace ScopeGUI.Tests
             }
 
             document.Save(file);
-
-            Assert.Throws(exception, () => this.session.Host.Brick.Controller.OpenConfig(file, true));
+            return file;
         }
     }
 }

@@ -170,14 +170,17 @@ namespace ScopeGUI.View
             catch (DeviceMismatchException exception)
             {
                 WidgetBase.Tell(this.scopeController.Brick, "The configuration does not match the device " + exception.DeviceName + " (" + exception.UsedDevices + ").", true);
+                this.ReloadData();
             }
             catch (ParameterNotFoundException exception)
             {
                 WidgetBase.Tell(this.scopeController.Brick, "Parameter not found: " + exception.ParameterPath, true);
+                this.ReloadData();
             }
             catch (InvalidScopeConfigFileException)
             {
                 WidgetBase.Tell(this.scopeController.Brick, "The file is not a valid scope configuration.", true);
+                this.ReloadData();
             }
         }
 
