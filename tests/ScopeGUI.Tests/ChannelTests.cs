@@ -45,7 +45,7 @@ namespace ScopeGUI.Tests
             Assert.Empty(dialogs.Messages);
         }
 
-        /// <summary>Shows that a parameter already on a channel and a fifth channel are refused with a message.</summary>
+        /// <summary>Shows that a parameter already on a channel, added or edited, and a fifth channel are refused with a message.</summary>
         [Fact]
         public void DuplicateOrFifthChannelIsRefused()
         {
@@ -56,7 +56,10 @@ namespace ScopeGUI.Tests
                 Steps.Add(host, dialogs, WidgetType.Channel, parameter);
             }
 
-            Assert.Equal(new[] { "No channel is free.", "No channel is free." }, dialogs.Messages);
+            Steps.Answer(dialogs, "Speed");
+            Steps.Select(host, WidgetType.Channel, 1).EditItem();
+
+            Assert.Equal(new[] { "The parameter is already chosen.", "No channel is free.", "The parameter is already chosen." }, dialogs.Messages);
             Assert.Equal(
                 new[] { "Speed", "Current", "Torque", "DCBusVoltage" },
                 Enumerable.Range(1, 4).Select(n => Steps.Model(host, "CFG#FastScope|CFG#FastChannels|PRM#Channel" + n + "|ATB#ParameterPath").Split('#').Last()));

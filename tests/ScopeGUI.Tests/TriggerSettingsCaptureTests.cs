@@ -130,7 +130,7 @@ namespace ScopeGUI.Tests
             Steps.Add(host, dialogs, widget, parameterId);
             Steps.Add(host, dialogs, widget, parameterId);
 
-            Assert.Single(dialogs.Messages);
+            Assert.Equal("The parameter is already chosen.", Assert.Single(dialogs.Messages));
             Assert.Single(Steps.Model(host, "CFG#FastScope|PRM#" + parameter + "|ATB#ParametersList").Split(';'));
             Assert.Single(Steps.List(Steps.Widget(host, widget)).Items);
         }

@@ -44,7 +44,7 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void AddItem()
         {
-            this.AddChosen<CaptureDataParameterInfo>(this.captureData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.AddParameter);
+            this.AddChosen<CaptureDataParameterInfo>(this.captureData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.GetParameter, this.presenter.AddParameter);
         }
 
         /// <inheritdoc />

@@ -99,7 +99,7 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void AddItem()
         {
-            this.AddChosen<ChannelParameterInfo>(this.channelData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.AddParameter);
+            this.AddChosen<ChannelParameterInfo>(this.channelData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.GetParameter, this.presenter.AddParameter);
         }
 
         /// <inheritdoc />

@@ -57,7 +57,7 @@ namespace ScopeGUI.View
         /// <inheritdoc />
         public override void AddItem()
         {
-            this.AddChosen<SettingParameterInfo>(this.settingsData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.AddParameter);
+            this.AddChosen<SettingParameterInfo>(this.settingsData.ScopeMaxParameters, this.presenter.GetParameterList, this.presenter.GetParameter, this.presenter.AddParameter);
         }
 
         /// <inheritdoc />

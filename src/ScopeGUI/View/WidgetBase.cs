@@ -158,11 +158,12 @@ namespace ScopeGUI.View
         }
 
         /// <summary>
-        /// Tells the user that no more parameter can be taken.
+        /// Tells the user that no more parameter can be taken, or that the parameter is already chosen.
         /// </summary>
-        protected void Refuse()
+        /// <param name="chosen">True when the parameter is already chosen</param>
+        protected void Refuse(bool chosen = false)
         {
-            Tell(this.Brick, Resources.Exception_NoFreeChannel, false);
+            Tell(this.Brick, chosen ? "The parameter is already chosen." : Resources.Exception_NoFreeChannel, false);
         }
 
         /// <summary>
@@ -170,8 +171,9 @@ namespace ScopeGUI.View
         /// </summary>
         /// <param name="max">The most parameters (0: no limit)</param>
         /// <param name="tree">Gives the parameter tree</param>
+        /// <param name="find">Finds a parameter of the list by path and device name</param>
         /// <param name="add">Adds the parameter; false when refused</param>
-        protected void AddChosen<T>(int max, Func<TreeNode> tree, Func<T, bool> add) where T : ParameterInfo
+        protected void AddChosen<T>(int max, Func<TreeNode> tree, Func<string, string, T> find, Func<T, bool> add) where T : ParameterInfo
         {
             if (max > 0 && this.Parameters.Items.Count >= max)
             {
@@ -184,7 +186,7 @@ namespace ScopeGUI.View
             {
                 if (!add(info))
                 {
-                    this.Refuse();
+                    this.Refuse(find(info.Path, info.DeviceName) != null);
                 }
 
                 this.Reload();
@@ -205,7 +207,7 @@ namespace ScopeGUI.View
             {
                 if (find(info.Path, info.DeviceName) != null)
                 {
-                    this.Refuse();
+                    this.Refuse(true);
                     return;
                 }
 
