@@ -76,11 +76,12 @@ namespace ScopeGUI.Tests
             }
         }
 
-        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points.</summary>
+        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points and mode, peaking at the drive's ripple.</summary>
         [Fact]
         public void FftConfigurationRecomputesTheDisplayWithTheChosenPoints()
         {
             TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            Steps.Row<ComboBox>(this.session.ChannelView, "Preset").SelectedIndex = 1;
             Steps.Acquire(this.session.Host);
             Steps.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.FFT)).SelectedItem = TraceDisplayType.FFT;
             Assert.Equal(64, trace.Data.Count);
@@ -92,8 +93,15 @@ namespace ScopeGUI.Tests
             Assert.Equal(chosen, this.session.Configuration.FftSetting);
             Assert.Equal(128, trace.Data.Count);
 
-            // A sampling period of 100 µs: the frequencies go by 10 kHz / 256 points.
-            Assert.Equal(127 * 10000.0 / 256, trace.Data.Keys.Max(), 6);
+            // The Long preset samples every 1 ms: the frequencies go by 1 kHz / 256 points; the drive's ripple, 5 periods in 250 ms, peaks alone at 20 Hz.
+            Assert.Equal(127 * 1000.0 / 256, trace.Data.Keys.Max(), 6);
+            var peak = trace.Data.OrderBy(p => p.Value).Last();
+            Assert.InRange(peak.Key, 20 - (1000.0 / 512), 20 + (1000.0 / 512));
+            Assert.Single(trace.Data.Values, v => v > peak.Value / 10);
+
+            this.session.Dialogs.Panels[Constants.DialogPanelFftConfiguration] = a => new object[] { "OK", new FftSettings(0, 256, FftDisplayMode.Logarithmic) };
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService);
+            Assert.Equal(10 * Math.Log10(peak.Value), trace.Data[peak.Key], 6);
         }
 
         /// <summary>Shows that the FFT configuration is refused when the host does not define its dialog panel.</summary>

@@ -29,7 +29,7 @@ namespace ScopeGUI.View
                 this.Controls.Add(controls[i]);
             }
 
-            for (int points = 64; points <= 4096; points *= 2)
+            for (int points = 128; points <= 1024; points *= 2)
             {
                 this.numberOfPoints.Items.Add(points);
             }

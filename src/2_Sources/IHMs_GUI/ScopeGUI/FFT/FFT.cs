@@ -244,7 +244,7 @@ namespace ScopeGUI
                 }
                 else
                 {
-                    pdft_FFTData[i] = 10 * (Math.Log10(pdft_FFTData[i])) / (k * wins);
+                    pdft_FFTData[i] = 10 * Math.Log10(pdft_FFTData[i] / (k * wins));
                 }
             }
 
@@ -298,7 +298,7 @@ namespace ScopeGUI
             for (; j < (n - 1); j++)
             {
                 k = n >> 1;
-                while (((i ^= k) & k) != 0)
+                while (((i ^= k) & k) == 0)
                 {
                     k >>= 1;
                 }
