@@ -131,6 +131,21 @@ namespace ScopeGUI.Tests
             Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Control|PRM#AccelerationTime" }, trace.ParametersSettingsPathsList);
             Assert.Equal(new[] { "7.5" }, trace.ParametersSettingsValuesList);
         }
+
+        /// <summary>Shows that a parameter setting changed with Edit after an acquisition reaches the trace's settings, its list showing the new parameter's value.</summary>
+        [Fact]
+        public void EditingASettingAfterAnAcquisitionReachesTheTrace()
+        {
+            TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            Steps.Add(this.session.Host, this.session.Dialogs, WidgetType.Settings, "AccelerationTime");
+            Steps.Acquire(this.session.Host);
+            Steps.Answer(this.session.Dialogs, "SwitchingFrequency");
+            Control settings = (Control)Steps.Select(this.session.Host, WidgetType.Settings, 0);
+            Steps.Find<Button>(settings, b => b.Text == "Edit").PerformClick();
+
+            Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Control|PRM#SwitchingFrequency" }, trace.ParametersSettingsPathsList);
+            Assert.Equal("4", Steps.List(settings).Items[0].SubItems[2].Text);
+        }
     }
 
     /// <summary>A started host whose files go to a fresh folder (its working folder too), with the steps the tests share.</summary>

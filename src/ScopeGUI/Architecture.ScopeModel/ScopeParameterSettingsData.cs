@@ -305,6 +305,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                         modelParametersValues.Insert(i, newParameterInfo.DisplayValue);
                     }
                     parameterList[i] = newParameterInfo;
+                    parameterValue[i] = newParameterInfo.DisplayValue;
                     return true;
                 }
                 i++;

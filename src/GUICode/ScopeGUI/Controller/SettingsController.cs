@@ -215,6 +215,8 @@ namespace ScopeGUI.Controller
 
             bool result = iScopeConfiguration.ActiveScope.SettingsData.ModifyParameter(oldParameter, newParameter);
 
+            iScopeConfiguration.UpdateTraceDataParameterSettings();
+
             //Configure the data
             ConfigureScopeService();
 
