@@ -92,7 +92,7 @@ namespace ScopeGUI.Tests
             Assert.Equal(string.Empty, Steps.Model(host, trace + "ParametersSettingsPath"));
         }
 
-        /// <summary>Shows that capture data parameters added, changed and removed in the capture view are stored in CaptureData.</summary>
+        /// <summary>Shows that capture data parameters added, changed and removed in the capture view are stored in CaptureData, the list showing their values.</summary>
         [Fact]
         public void CaptureDataIsStoredInTheScopeModel()
         {
@@ -100,19 +100,22 @@ namespace ScopeGUI.Tests
             ScopeHost host = TestHost.Start(dialogs);
             const string Capture = "CFG#FastScope|PRM#CaptureData|ATB#";
             host.Choose(ScopeFunctionServiceConstants.ScopeCaptureDataService, true);
+            ListView list = Steps.List(Steps.Widget(host, WidgetType.CaptureData));
 
             Steps.Add(host, dialogs, WidgetType.CaptureData, "Temperature");
             Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Drive|PRM#Temperature", Steps.Model(host, Capture + "ParametersList"));
             Assert.Equal("ATV320", Steps.Model(host, Capture + "ParameterDeviceNamesList"));
             Assert.True(bool.Parse(Steps.Model(host, Capture + "CaptureDataEnable")));
+            Assert.Equal("45", list.Items[0].SubItems[2].Text);
 
             Steps.Answer(dialogs, "SpeedReference");
             Steps.Select(host, WidgetType.CaptureData, 0).EditItem();
             Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#SpeedReference", Steps.Model(host, Capture + "ParametersList"));
+            Assert.Equal("1500", list.Items[0].SubItems[2].Text);
 
             Steps.Select(host, WidgetType.CaptureData, 0).DeleteItem();
             Assert.Equal(string.Empty, Steps.Model(host, Capture + "ParametersList"));
-            Assert.Empty(Steps.List(Steps.Widget(host, WidgetType.CaptureData)).Items);
+            Assert.Empty(list.Items);
         }
 
         /// <summary>Shows that a parameter setting or a capture data parameter already chosen is refused with a message.</summary>

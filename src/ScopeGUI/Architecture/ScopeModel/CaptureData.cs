@@ -92,6 +92,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             this.modelParameterDeviceNamesList.Add(parameterInfo.DeviceName);
             this.modelParametersList.Add(parameterInfo.Path);
             this.modelParametersValues.Add(parameterInfo.DisplayValue);
+            parameterInfo.CaptureValue = parameterInfo.DisplayValue;
             this.parametersList.Add(parameterInfo);
             return true;
         }
@@ -128,6 +129,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             if (index < this.modelParametersValues.Count)
             {
                 this.modelParametersValues.SetItem(index, newParameterInfo.DisplayValue);
+                newParameterInfo.CaptureValue = newParameterInfo.DisplayValue;
             }
 
             int listIndex = this.parametersList.IndexOf(this.GetParameter(oldParameterInfo.Path, oldParameterInfo.DeviceName));
