@@ -95,11 +95,12 @@ namespace ScopeGUI.Tests
             }
         }
 
-        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points.</summary>
+        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points and mode, peaking at the drive's ripple.</summary>
         [Fact]
         public void FftConfigurationRecomputesTheDisplayWithTheChosenPoints()
         {
             TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            Steps.Row<ComboBox>(this.session.ChannelView, "Preset").SelectedIndex = 1;
             Steps.Acquire(this.session.Host);
             Steps.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.FFT)).SelectedItem = TraceDisplayType.FFT;
             Assert.Equal(64, trace.Data.Count);
@@ -111,8 +112,15 @@ namespace ScopeGUI.Tests
             Assert.Equal(chosen, this.session.Configuration.FftSetting);
             Assert.Equal(128, trace.Data.Count);
 
-            // A sampling period of 100 µs: the frequencies go by 10 kHz / 256 points.
-            Assert.Equal(127 * 10000.0 / 256, trace.Data.Keys.Max(), 6);
+            // The Long preset samples every 1 ms: the frequencies go by 1 kHz / 256 points; the drive's ripple, 5 periods in 250 ms, peaks alone at 20 Hz.
+            Assert.Equal(127 * 1000.0 / 256, trace.Data.Keys.Max(), 6);
+            var peak = trace.Data.OrderBy(p => p.Value).Last();
+            Assert.InRange(peak.Key, 20 - (1000.0 / 512), 20 + (1000.0 / 512));
+            Assert.Single(trace.Data.Values, v => v > peak.Value / 10);
+
+            this.session.Dialogs.Panels[Constants.DialogPanelFftConfiguration] = a => new object[] { "OK", new FftSettings(0, 256, FftDisplayMode.Logarithmic) };
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService);
+            Assert.Equal(10 * Math.Log10(peak.Value), trace.Data[peak.Key], 6);
         }
 
         /// <summary>Shows that the FFT configuration is refused when the host does not define its dialog panel.</summary>
@@ -141,6 +149,21 @@ namespace ScopeGUI.Tests
             Assert.Equal(new[] { "ATV320" }, trace.ParametersSettingsDeviceNamesList);
             Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Control|PRM#AccelerationTime" }, trace.ParametersSettingsPathsList);
             Assert.Equal(new[] { "7.5" }, trace.ParametersSettingsValuesList);
+        }
+
+        /// <summary>Shows that a parameter setting changed with Edit after an acquisition reaches the trace's settings, its list showing the new parameter's value.</summary>
+        [Fact]
+        public void EditingASettingAfterAnAcquisitionReachesTheTrace()
+        {
+            TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            Steps.Add(this.session.Host, this.session.Dialogs, WidgetType.Settings, "AccelerationTime");
+            Steps.Acquire(this.session.Host);
+            Steps.Answer(this.session.Dialogs, "SwitchingFrequency");
+            Control settings = (Control)Steps.Select(this.session.Host, WidgetType.Settings, 0);
+            Steps.Find<Button>(settings, b => b.Text == "Edit").PerformClick();
+
+            Assert.Equal(new[] { "MDL#DeviceParameters|CFG#Main|CFG#Control|PRM#SwitchingFrequency" }, trace.ParametersSettingsPathsList);
+            Assert.Equal("4", Steps.List(settings).Items[0].SubItems[2].Text);
         }
     }
 
