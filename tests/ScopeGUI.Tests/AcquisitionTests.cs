@@ -42,12 +42,7 @@ namespace ScopeGUI.Tests
             }
 
             Assert.Contains("Acquisition complete", Steps.Find<Label>(this.session.TraceView, l => l.Text.StartsWith("Status")).Text);
-            string image = this.session.Choose(ScopeFunctionServiceConstants.ScopeCopyTraceImageService, "trace.png");
-            using (Bitmap bitmap = new Bitmap(image))
-            {
-                int color = channel.ChannelParamInfo.ChannelColor.ToArgb();
-                Assert.Contains(Enumerable.Range(0, bitmap.Width * bitmap.Height), i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).ToArgb() == color);
-            }
+            Assert.True(this.session.Pixels(channel.ChannelParamInfo.ChannelColor) > 0);
         }
 
         /// <summary>Shows that a start the drive refuses (no channel chosen) shows the drive's error message.</summary>
@@ -181,6 +176,16 @@ namespace ScopeGUI.Tests
 
             this.Host.Choose(function);
             return file;
+        }
+
+        /// <summary>Counts the pixels of a colour in the trace view's picture, copied with the trace image function.</summary>
+        /// <returns>The number of pixels.</returns>
+        public int Pixels(Color color)
+        {
+            using (Bitmap bitmap = new Bitmap(this.Choose(ScopeFunctionServiceConstants.ScopeCopyTraceImageService, "trace.png")))
+            {
+                return Enumerable.Range(0, bitmap.Width * bitmap.Height).Count(i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).ToArgb() == color.ToArgb());
+            }
         }
 
         /// <summary>Ends the session and deletes its folder.</summary>

@@ -1,6 +1,7 @@
 namespace ScopeGUI.Tests
 {
     using System.Collections.Generic;
+    using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
 
@@ -34,15 +35,53 @@ namespace ScopeGUI.Tests
 
             Steps.Answer(dialogs, "Current");
             Steps.Select(host, WidgetType.Channel, 0).EditItem();
-            Steps.Row<ComboBox>(view, "Rate").SelectedIndex = 2;
+            Steps.Row<ComboBox>(view, "Rate").SelectedIndex = 1;
             Steps.Row<ComboBox>(view, "Display").SelectedItem = TraceDisplayType.FFT;
 
             Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Current", Steps.Model(host, Channel1 + "ParameterPath"));
             trace = "CFG#ScopeTraces|PRM#" + Steps.Model(host, "CFG#ScopeTraceChannelLinks|PRM#Channel1|ATB#Trace1") + "|ATB#";
             Assert.Equal("MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Current", Steps.Model(host, trace + "ParameterPath"));
-            Assert.Equal("1000", Steps.Model(host, "CFG#FastScope|PRM#Sampling|ATB#SelectedRate"));
+            Assert.Equal("250", Steps.Model(host, "CFG#FastScope|PRM#Sampling|ATB#SelectedRate"));
             Assert.Equal(TraceDisplayType.FFT, host.Brick.ScopeConfiguration.ActiveDisplayType);
             Assert.Empty(dialogs.Messages);
+        }
+
+        /// <summary>Shows that the rates offered for each duration are those the drive's rate-duration compatibilities pair with it.</summary>
+        [Fact]
+        public void RatesOfferedAreThoseCompatibleWithTheDuration()
+        {
+            ScopeHost host = TestHost.Start(new AnsweringDialogs());
+            Control view = Steps.Widget(host, WidgetType.Channel);
+
+            Assert.Equal(
+                new[] { "100 µs 250 µs", "250 µs 1 ms", "1 ms" },
+                Enumerable.Range(0, 3).Select(i =>
+                {
+                    Steps.Row<ComboBox>(view, "Duration").SelectedIndex = i;
+                    return string.Join(" ", Steps.Row<ComboBox>(view, "Rate").Items.Cast<RateDuration>().Select(r => r.Label));
+                }));
+            Assert.Equal("1000", Steps.Model(host, "CFG#FastScope|PRM#Sampling|ATB#SelectedRate"));
+        }
+
+        /// <summary>Shows that when an edit or a preset fills the channel list again, no row is selected and no trace is drawn bold.</summary>
+        [Fact]
+        public void TraceSelectionFollowsTheRefilledList()
+        {
+            using (ScopeSession session = new ScopeSession())
+            {
+                Color color = session.AddChannel("Speed").ChannelParamInfo.ChannelColor;
+                Steps.Acquire(session.Host);
+                Steps.Answer(session.Dialogs, "Current");
+                Steps.Select(session.Host, WidgetType.Channel, 0).EditItem();
+                Steps.Acquire(session.Host);
+                int plain = session.Pixels(color);
+                Steps.Select(session.Host, WidgetType.Channel, 0);
+                Assert.True(session.Pixels(color) > plain);
+
+                Steps.Row<ComboBox>(session.ChannelView, "Preset").SelectedIndex = 0;
+                Assert.Empty(Steps.List(session.ChannelView).SelectedItems);
+                Assert.Equal(plain, session.Pixels(color));
+            }
         }
 
         /// <summary>Shows that a parameter already on a channel and a fifth channel are refused with a message.</summary>

@@ -28,7 +28,7 @@ namespace ScopeGUI.Tests
             Assert.Equal("ATV320", host.Brick.ScopeConfiguration.DtmId);
             Assert.Equal("ATV320,VW3A3420", host.Brick.ScopeConfiguration.UsedDevices);
             Assert.Equal(ScopeType.FastScope, host.Brick.Controller.SelectedScopeType);
-            Assert.Equal(3, Steps.Row<ComboBox>(Steps.Widget(host, WidgetType.Channel), "Rate").Items.Count);
+            Assert.Equal(3, Steps.Row<ComboBox>(Steps.Widget(host, WidgetType.Channel), "Duration").Items.Count);
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeFastService, "Status.enabled"));
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeSlowService, "Status.enabled"));
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeFastService, "Status.checked"));
@@ -88,7 +88,7 @@ namespace ScopeGUI.Tests
             Assert.Equal(ScopeType.SlowScope, host.Brick.Controller.SelectedScopeType);
             Assert.Equal("SlowScope", Steps.Model(host, "CFG#ScopeConfig|ATB#SelectedScopeType"));
             Assert.False(host.Brick.Controller.ForceTriggerSupported);
-            Assert.Equal(2, Steps.Row<ComboBox>(Steps.Widget(host, WidgetType.Channel), "Rate").Items.Count);
+            Assert.Equal(2, Steps.Row<ComboBox>(Steps.Widget(host, WidgetType.Channel), "Duration").Items.Count);
             Assert.Empty(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
             Assert.All(host.Brick.ScopeConfiguration.TraceDataList, t => Assert.Equal(TraceType.Free, t.Type));
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeSlowService, "Status.checked"));
@@ -171,7 +171,7 @@ namespace ScopeGUI.Tests
             Assert.Equal(ScopeType.SlowScope, host.Brick.Controller.SelectedScopeType);
             Assert.False(host.Brick.Controller.ForceTriggerSupported);
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeSlowService, "Status.checked"));
-            Assert.Equal(2, Steps.Row<ComboBox>(Steps.Widget(host, WidgetType.Channel), "Rate").Items.Count);
+            Assert.Equal(2, Steps.Row<ComboBox>(Steps.Widget(host, WidgetType.Channel), "Duration").Items.Count);
         }
     }
 }

@@ -71,7 +71,11 @@ namespace ScopeGUI.View
             }
 
             this.AddRow(string.Empty, NewButton("Comment", (s, e) => this.AddComment()));
-            this.duration = this.AddCombo("Duration", "Label", (s, e) => this.presenter.SetSamplingDuration(((RateDuration)this.duration.SelectedItem).Value));
+            this.duration = this.AddCombo("Duration", "Label", (s, e) =>
+            {
+                this.presenter.SetSamplingDuration(((RateDuration)this.duration.SelectedItem).Value);
+                this.LoadData(this.channelData, this.scopeConfiguration);
+            });
             this.rate = this.AddCombo("Rate", "Label", (s, e) => this.presenter.SetSamplingRate(((RateDuration)this.rate.SelectedItem).Value));
             this.preset = this.AddCombo("Preset", "Label", (s, e) =>
             {
@@ -126,7 +130,8 @@ namespace ScopeGUI.View
             SamplingData sampling = iScopeConfiguration.ActiveScope.Sampling;
             this.Loading = true;
             Fill(this.duration, channelData.SupportedDurations, d => d.Value == sampling.Duration);
-            Fill(this.rate, channelData.SupportedRates, r => r.Value == sampling.Rate);
+            RateDuration chosen = this.duration.SelectedItem as RateDuration;
+            Fill(this.rate, channelData.SupportedRates.FindAll(r => channelData.SupportedRdc.Count == 0 || channelData.SupportedRdc.Exists(c => chosen != null && c.Duration == chosen.Value && c.Rate == r.Value)), r => r.Value == sampling.Rate);
             if (!Fill(this.preset, channelData.SupportedPresetRates, p => p.Label == sampling.PresetRate))
             {
                 this.preset.SelectedIndex = -1;
@@ -156,6 +161,7 @@ namespace ScopeGUI.View
             {
                 item.Checked = ((ChannelParameterInfo)item.Tag).ChannelEnabled;
                 item.ForeColor = ((ChannelParameterInfo)item.Tag).ChannelColor;
+                this.presenter.ChangeTraceSelection(((ChannelParameterInfo)item.Tag).Path, ((ChannelParameterInfo)item.Tag).DeviceName, false);
             }
 
             this.Loading = false;
