@@ -15,7 +15,7 @@ namespace ScopeGUI.Tests
         private const string Triggers = "CFG#FastScope|CFG#FastTriggers|";
         private const string Conditions = Triggers + "CFG#FastStandardTriggers|CFG#FastStandardTrigger1|PRM#Condition";
 
-        /// <summary>Shows that a condition added and set in the trigger view, the delay and the trigger view chosen are stored in the trigger configurations.</summary>
+        /// <summary>Shows that a condition added and set in the trigger view (staying selected after Apply, its stored values shown), the delay and the trigger view chosen are stored in the trigger configurations.</summary>
         [Fact]
         public void TriggersAreStoredInTheScopeModel()
         {
@@ -30,8 +30,11 @@ namespace ScopeGUI.Tests
             Steps.Row<ComboBox>(view, "Delay").SelectedIndex = 1;
             Steps.Select(host, WidgetType.Trigger, 0);
             Steps.Row<ComboBox>(view, "Condition type").SelectedIndex = 1;
+            Steps.Row<ComboBox>(view, "Link with next").SelectedIndex = 1;
             Steps.Row<TextBox>(view, "Level 1").Text = "100";
             Steps.Find<Button>(view, c => c.Text == "Apply").PerformClick();
+            Assert.Equal(new[] { 0 }, Steps.List(view).SelectedIndices.Cast<int>());
+            Assert.Equal(new[] { "Falling edge", "And", "100" }, new[] { "Condition type", "Link with next", "Level 1" }.Select(l => Steps.Row<Control>(view, l).Text));
             Steps.List(view).Items[0].Checked = false;
 
             Assert.Equal("1000", Steps.Model(host, Conditions.Replace("PRM#Condition", "ATB#SelectedDelay")));

@@ -260,12 +260,14 @@ namespace ScopeGUI.View
             TriggerParameterInfo info = this.SelectedParameter as TriggerParameterInfo;
             if (info != null)
             {
+                int index = this.Parameters.SelectedIndices[0];
                 info.Type = this.type.SelectedItem as EnumDataObject;
                 info.HighLevel = this.level1.Text;
                 info.LowLevel = this.level2.Text;
                 info.ConditionLinkWithNext = this.link.SelectedItem as EnumDataObject;
                 this.UpdateTrigger(this.Parameters.SelectedItems[0]);
                 this.presenter.ReloadData();
+                this.Parameters.Items[index].Selected = true;
             }
         }
 
