@@ -52,7 +52,6 @@ namespace Drive
         private List<Tuple<int, IAttribute, CircularQueueOfPairDoubleAttribute>> records;
         private double rate;
         private double duration;
-        private int count;
         private int written;
         private bool percent;
 
@@ -91,7 +90,7 @@ namespace Drive
                     error = this.Start();
                     break;
                 case ServiceStopAcquisition:
-                    this.Stop();
+                    this.End("STOPPED", "Stopped");
                     error = null;
                     break;
                 default:
@@ -179,7 +178,6 @@ namespace Drive
             this.Set("ScopeStateCurrent", "TRIGGERING");
             this.Set("Status", "Recording");
             this.records = records;
-            this.count = (int)Math.Floor(this.duration / this.rate) + 1;
             this.written = 0;
             records.ForEach(record => record.Item3.Clear(this));
             this.clock.Restart();
@@ -191,7 +189,8 @@ namespace Drive
         private void Record()
         {
             double elapsed = this.clock.Elapsed.TotalMilliseconds * 1000;
-            int due = Math.Min(this.count, (int)Math.Floor(elapsed / this.rate) + 1);
+            int count = (int)Math.Floor(this.duration / this.rate) + 1;
+            int due = Math.Min(count, (int)Math.Floor(elapsed / this.rate) + 1);
             foreach (var record in this.records)
             {
                 double v = Convert.ToDouble(record.Item2.AsObject(), CultureInfo.InvariantCulture);
@@ -202,29 +201,25 @@ namespace Drive
             }
 
             this.written = due;
-            if (due < this.count)
+            if (due < count)
             {
                 this.SetRemainingTime(Math.Max(0, this.duration - elapsed));
                 return;
             }
 
-            this.timer.Stop();
-            this.Set("RemainingRecordingTime", "0");
-            this.Set("ScopeStateCurrent", "READY");
-            this.Set("Status", "Acquisition complete");
-            this.Set("Run", "false");
-            this.Set("StopEnable", "false");
-            this.Set("StartEnable", "true");
+            this.End("READY", "Acquisition complete");
         }
 
-        /// <summary>Ends the recording, keeping the points recorded so far, and sets the stopped state.</summary>
-        private void Stop()
+        /// <summary>Ends the recording, keeping the points recorded so far, and sets the state that allows a new start.</summary>
+        /// <param name="state">The ScopeStateCurrent reached.</param>
+        /// <param name="status">The status shown.</param>
+        private void End(string state, string status)
         {
             this.timer.Stop();
             this.Set("Run", "false");
             this.Set("RemainingRecordingTime", "0");
-            this.Set("ScopeStateCurrent", "STOPPED");
-            this.Set("Status", "Stopped");
+            this.Set("ScopeStateCurrent", state);
+            this.Set("Status", status);
             this.Set("StopEnable", "false");
             this.Set("StartEnable", "true");
         }

@@ -329,8 +329,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         {
             if (!string.Equals(Path.GetExtension(fileName), Constants.TRACE_FILE_EXT_PS3TRACE, StringComparison.OrdinalIgnoreCase))
             {
-                DialogService.DisplayMessageDialogBox(new DD.FM.MsgConf(DD.FM.MsgIco.Critical, DD.FM.MsgStyle.Modal, DD.FM.MsgBt.OK, Resources.Message_Title_Error), this.kernel, new List<string> { Resources.Scope_WrongExtension });
-                return false;
+                return this.RefuseImport(Resources.Scope_WrongExtension);
             }
 
             XmlDocument document = new XmlDocument { XmlResolver = null };
@@ -340,8 +339,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
             catch (XmlException)
             {
-                DialogService.DisplayMessageDialogBox(new DD.FM.MsgConf(DD.FM.MsgIco.Critical, DD.FM.MsgStyle.Modal, DD.FM.MsgBt.OK, Resources.Message_Title_Error), this.kernel, new List<string> { "The file is not a valid trace file." });
-                return false;
+                return this.RefuseImport("The file is not a valid trace file.");
             }
 
             foreach (XmlElement element in document.SelectNodes("ScopeTraces/TraceDatas"))
@@ -369,6 +367,15 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
 
             return true;
+        }
+
+        /// <summary>Tells the user why a file is not imported.</summary>
+        /// <param name="reason">The reason</param>
+        /// <returns>False.</returns>
+        private bool RefuseImport(string reason)
+        {
+            DialogService.DisplayMessageDialogBox(new DD.FM.MsgConf(DD.FM.MsgIco.Critical, DD.FM.MsgStyle.Modal, DD.FM.MsgBt.OK, Resources.Message_Title_Error), this.kernel, new List<string> { reason });
+            return false;
         }
 
         /// <summary>Determines whether a trace is the active trace of a channel.</summary>
