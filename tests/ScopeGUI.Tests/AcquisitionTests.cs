@@ -90,11 +90,12 @@ namespace ScopeGUI.Tests
             }
         }
 
-        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points and mode, peaking at the drive's ripple.</summary>
+        /// <summary>Shows that the FFT configuration chosen in its dialog recomputes the FFT display with the chosen number of points, starting point and mode, peaking at the drive's ripple.</summary>
         [Fact]
         public void FftConfigurationRecomputesTheDisplayWithTheChosenPoints()
         {
             TraceData trace = this.session.AddChannel("Speed").ActiveTraceData;
+            TraceData current = this.session.AddChannel("Current").ActiveTraceData;
             Steps.Row<ComboBox>(this.session.ChannelView, "Preset").SelectedIndex = 1;
             Steps.Acquire(this.session.Host);
             Steps.Find<ComboBox>(this.session.ChannelView, c => c.Items.Contains(TraceDisplayType.FFT)).SelectedItem = TraceDisplayType.FFT;
@@ -116,6 +117,17 @@ namespace ScopeGUI.Tests
             this.session.Dialogs.Panels[Constants.DialogPanelFftConfiguration] = a => new object[] { "OK", new FftSettings(0, 256, FftDisplayMode.Logarithmic) };
             this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService);
             Assert.Equal(10 * Math.Log10(peak.Value), trace.Data[peak.Key], 6);
+
+            // From point 125 on, half the points are left: the ripple's power is about a quarter.
+            this.session.Dialogs.Panels[Constants.DialogPanelFftConfiguration] = a => new object[] { "OK", new FftSettings(125, 256, FftDisplayMode.Linear) };
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService);
+            Assert.InRange(trace.Data[peak.Key] / peak.Value, 0.2, 0.3);
+
+            // The current's small ripple over 1024 points stays below 0 dB: its spectrum is still shown.
+            this.session.Dialogs.Panels[Constants.DialogPanelFftConfiguration] = a => new object[] { "OK", new FftSettings(0, 1024, FftDisplayMode.Logarithmic) };
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeFFTConfigurationService);
+            Assert.Equal(512, current.Data.Count);
+            Assert.InRange(current.Data.Values.Max(), -20, 0);
         }
 
         /// <summary>Shows that the FFT configuration is refused when the host does not define its dialog panel.</summary>

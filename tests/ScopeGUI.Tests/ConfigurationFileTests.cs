@@ -1,6 +1,7 @@
 namespace ScopeGUI.Tests
 {
     using System;
+    using System.IO;
     using System.Linq;
     using System.Windows.Forms;
     using System.Xml;
@@ -40,6 +41,45 @@ namespace ScopeGUI.Tests
             Assert.Equal(100, configuration.FastScope.Sampling.Rate);
             Assert.Equal(10000, configuration.FastScope.Sampling.Duration);
             Assert.Equal(1, configuration.ChannelLinkList[0].ActiveTrace);
+        }
+
+        /// <summary>Shows that a channel left empty before a used one keeps its place when the configuration is opened back.</summary>
+        [Fact]
+        public void AnEmptyChannelKeepsItsPlaceWhenOpenedBack()
+        {
+            this.session.AddChannel("Speed");
+            this.session.AddChannel("Current");
+            Steps.Select(this.session.Host, WidgetType.Channel, 0).DeleteItem();
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeSaveConfigurationService, "scope.cfg");
+
+            this.session.Choose(ScopeFunctionServiceConstants.ScopeOpenConfigurationService, "scope.cfg");
+
+            Assert.Empty(this.session.Dialogs.Messages);
+            Assert.Equal(new[] { null, "MDL#DeviceParameters|CFG#Main|CFG#Motor|PRM#Current", null, null }, this.session.Configuration.FastScope.Channels.Select(c => c.ChannelParamInfo?.Path));
+        }
+
+        /// <summary>Shows that opening a file that does not exist fails.</summary>
+        [Fact]
+        public void OpeningAMissingFileFails()
+        {
+            Assert.False(this.session.Host.Brick.Controller.OpenConfig(Path.Combine(this.session.Folder, "missing.cfg"), true));
+        }
+
+        /// <summary>Shows that the schema validator finds a document valid again once it is corrected.</summary>
+        [Fact]
+        public void TheSchemaValidatorFindsACorrectedDocumentValid()
+        {
+            XmlDocument document = new XmlDocument();
+            document.Load(this.session.Choose(ScopeFunctionServiceConstants.ScopeSaveConfigurationService, "scope.cfg"));
+            XmlNode capture = document.SelectSingleNode("//FastScope/CaptureData");
+            XmlNode next = capture.NextSibling;
+            capture.ParentNode.RemoveChild(capture);
+            SchemaValidator validator = new SchemaValidator(document, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schemas/DtmFmk/DeviceDomain/ScopeGUI/ScopeConfig.xsd"));
+            Assert.True(validator.Validate());
+
+            next.ParentNode.InsertBefore(capture, next);
+
+            Assert.False(validator.Validate());
         }
 
         /// <summary>Shows that a configuration of another device, with an unknown parameter, or not matching the schema is refused.</summary>

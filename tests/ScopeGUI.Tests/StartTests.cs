@@ -1,12 +1,16 @@
 namespace ScopeGUI.Tests
 {
     using System;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
+    using System.Threading;
     using System.Windows.Forms;
 
     using CommissioningHost;
 
+    using ParametersManager.Architecture;
+    using ParametersManager.DataAccessLayer;
     using ParametersManager.Valorizations.Attributes;
 
     using ScopeGUI.Architecture;
@@ -57,12 +61,13 @@ namespace ScopeGUI.Tests
             Assert.Null(host.Brick.Controller);
         }
 
-        /// <summary>Shows that the slow scope combines the drive and its encoder card: the smaller channel count, the supported lists intersected.</summary>
+        /// <summary>Shows that the slow scope combines the drive and its encoder card: the smaller channel count, the supported lists intersected, the capture data of the card when only the card has it.</summary>
         [Fact]
         public void SlowScopeCombinesTheDriveAndItsEncoderCard()
         {
             ScopeHost host = new ScopeHost(new AnsweringDialogs(), new ScopeView());
             ((IAttribute)host.Devices["VW3A3420"].GetElement("MDL#DeviceParameters|GRP#Scope|GRP#SlowScope|GRP#SlowTrigger|ATB#SupportedTriggerMode")).ChangeFromString(this, "Single");
+            ((IAttribute)host.Devices["ATV320"].GetElement("MDL#DeviceParameters|GRP#Scope|GRP#SlowScope|ATB#CaptureDataSupported")).ChangeFromString(this, "false");
             host.Start();
 
             IDeviceParameterService devices = host.Brick.ServicesManager.GetService<IDeviceParameterService>();
@@ -71,8 +76,30 @@ namespace ScopeGUI.Tests
             Assert.Equal(new[] { "Single" }, slow.SupportedTriggerModes.Select(m => m.Id));
             Assert.Equal(new[] { 10000.0, 100000.0 }, slow.SupportedRates.Select(r => r.Value));
             Assert.Equal(3, slow.MaxSupportedSettings);
+            Assert.True(slow.CaptureDataSupported);
+            Assert.Equal(4, slow.MaxSupportedCapturedData);
             Assert.Equal(4, devices.FastScopeCapabilities.MaxSupportedChannels);
             Assert.Equal(3, devices.FastScopeCapabilities.SupportedTriggerModes.Count);
+        }
+
+        /// <summary>Shows that the drive's rate-duration compatibilities are read with their decimal point where the culture writes a comma.</summary>
+        [Fact]
+        public void CompatibilitiesAreReadUnderACommaCulture()
+        {
+            ScopeHost host = new ScopeHost(new AnsweringDialogs(), new ScopeView());
+            ((IAttribute)host.Devices["ATV320"].GetElement("MDL#DeviceParameters|GRP#Scope|GRP#FastScope|GRP#FastSampling|GRP#FastRateDurationCompatibilities|GRP#Compatibility1|GRP#Rate|ATB#ScopeValue")).ChangeFromString(this, "62.5");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                host.Start();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(62.5, host.Brick.ServicesManager.GetService<IDeviceParameterService>().FastScopeCapabilities.SupportedRdc[0].Rate);
         }
 
         /// <summary>Shows that choosing the slow scope switches the active capabilities, the widgets and the menu checks, and frees the traces.</summary>
@@ -128,7 +155,7 @@ namespace ScopeGUI.Tests
             }
         }
 
-        /// <summary>Shows that unplugging and plugging the encoder card makes the capabilities, the used devices and the views follow.</summary>
+        /// <summary>Shows that unplugging and plugging the encoder card (with a sub-device of its own), or removing all the drive's sub-devices, makes the capabilities, the used devices and the views follow.</summary>
         [Fact]
         public void DeviceTreeChangesAreFollowed()
         {
@@ -138,10 +165,15 @@ namespace ScopeGUI.Tests
             host.Choose(ScopeFunctionServiceConstants.ScopeSlowService);
             Steps.Add(host, dialogs, WidgetType.Channel, "Speed");
             Steps.Add(host, dialogs, WidgetType.Channel, "Position");
+            ParametersManagerPort sensor = new ParametersManagerPort();
+            sensor.AddModel(ModelLoader.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "EncoderCard.xml")));
+            host.DeviceTree.GetChild(ScopeHost.EncoderCardId).AddChild("Sensor,VW3A3421", new TreeElement("Sensor,VW3A3421", sensor));
+            Assert.Equal("ATV320,VW3A3420,VW3A3421", host.Brick.ScopeConfiguration.UsedDevices);
 
             host.Choose("UnplugEncoderCard");
             Assert.Equal(4, devices.SlowScopeCapabilities.MaxSupportedChannels);
             Assert.Equal("ATV320", host.Brick.ScopeConfiguration.UsedDevices);
+            Assert.Equal(new[] { ScopeHost.DriveId }, devices.DeviceParameterTreeCollection.Keys);
             Assert.Single(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
 
             // The drive's channel is recorded; the card's channel is skipped.
@@ -154,6 +186,11 @@ namespace ScopeGUI.Tests
             Assert.Equal("ATV320,VW3A3420", host.Brick.ScopeConfiguration.UsedDevices);
             Assert.Equal(2, Steps.List(Steps.Widget(host, WidgetType.Channel)).Items.Count);
             Assert.True(Steps.State(host, ScopeFunctionServiceConstants.ScopeSlowService, "Status.checked"));
+
+            host.DeviceTree.RemoveAllChilds();
+            Assert.Equal(4, devices.SlowScopeCapabilities.MaxSupportedChannels);
+            Assert.Equal("ATV320", host.Brick.ScopeConfiguration.UsedDevices);
+            Assert.Single(Steps.List(Steps.Widget(host, WidgetType.Channel)).Items);
         }
 
         /// <summary>Shows that the trace persistence, HasTrace, the capability queries and ReloadScopeHmi answer from the model.</summary>

@@ -8,6 +8,7 @@ namespace ScopeGUI.Tests
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
+    using System.Threading;
     using System.Xml;
 
     using NPOI.HSSF.UserModel;
@@ -57,6 +58,27 @@ namespace ScopeGUI.Tests
                 Assert.Equal(expected[i].Key, points[i].Key, 9);
                 Assert.Equal(expected[i].Value, points[i].Value, 9);
             }
+        }
+
+        /// <summary>Shows that the .csv export keeps its two columns where the culture writes numbers with a comma.</summary>
+        [Fact]
+        public void CsvExportUnderACommaCultureWritesTheTracePoints()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            string file;
+            try
+            {
+                file = this.session.Choose(ScopeFunctionServiceConstants.ScopeExportService, "traces.csv");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            List<KeyValuePair<double, double>> points = ReadPoints(file);
+            Assert.Equal(this.trace.RealData.Keys, points.Select(p => p.Key));
+            Assert.Equal(this.trace.RealData.Values.Select(v => Math.Round(v, 6)), points.Select(p => Math.Round(p.Value, 6)));
         }
 
         /// <summary>Shows that an export to a read-only file is refused with a message and leaves the file unchanged.</summary>

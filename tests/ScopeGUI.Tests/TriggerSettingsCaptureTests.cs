@@ -7,6 +7,9 @@ namespace ScopeGUI.Tests
 
     using ParametersManager.Valorizations.Attributes;
 
+    using ScopeGUI.Controller;
+    using ScopeGUI.ScopeData;
+
     using Xunit;
 
     /// <summary>Shows the triggers, the parameter settings and the capture data (jobs 4, 5, 6).</summary>
@@ -47,23 +50,28 @@ namespace ScopeGUI.Tests
             Assert.Empty(Steps.List(view).Items);
         }
 
-        /// <summary>Shows that removing a trigger condition shifts the following conditions up.</summary>
+        /// <summary>Shows that removing a trigger condition shifts the following conditions up, with their links.</summary>
         [Fact]
         public void RemovingAConditionShiftsTheFollowingUp()
         {
             AnsweringDialogs dialogs = new AnsweringDialogs();
             ScopeHost host = TestHost.Start(dialogs);
+            Control view = Steps.Widget(host, WidgetType.Trigger);
             foreach (string parameter in new[] { "Speed", "Current", "DCBusVoltage" })
             {
                 Steps.Add(host, dialogs, WidgetType.Trigger, parameter);
             }
 
+            Steps.Select(host, WidgetType.Trigger, 1);
+            Steps.Row<ComboBox>(view, "Link with next").SelectedIndex = 1;
+            Steps.Find<Button>(view, c => c.Text == "Apply").PerformClick();
             Steps.Select(host, WidgetType.Trigger, 0).DeleteItem();
 
             Assert.Equal(
                 new[] { "Current", "DCBusVoltage", string.Empty, string.Empty },
                 Enumerable.Range(1, 4).Select(n => Steps.Model(host, Conditions + n + "|ATB#ParameterPath").Split('#').Last()));
             Assert.Equal(new[] { "LCR : Motor current", "ULN : DC bus voltage" }, Steps.List(Steps.Widget(host, WidgetType.Trigger)).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "And", string.Empty, string.Empty }, Enumerable.Range(1, 3).Select(n => Steps.Model(host, Conditions + n + "|ATB#LinkWithNextCondition")));
         }
 
         /// <summary>Shows that a parameter setting is stored in ParametersSetting and written into the traces' settings metadata, and that a value set is written to the device.</summary>
@@ -89,6 +97,11 @@ namespace ScopeGUI.Tests
             Steps.Find<Button>(view, c => c.Text == "Set").PerformClick();
             Assert.Equal(5.0, ((IAttribute)host.Devices["ATV320"].GetElement(Path + "|ATB#Value")).AsObject());
             Assert.Equal(5.0, double.Parse(Steps.Model(host, "CFG#FastScope|PRM#ParametersSetting|ATB#ParametersValues"), System.Globalization.CultureInfo.InvariantCulture));
+
+            // The value given with the parameter's path and device is the one recorded.
+            SettingsController settings = new SettingsController(new SettingsData(host.Brick.ServicesManager), host.Brick.ServicesManager);
+            settings.SetParameter(Path, "ATV320", "9");
+            Assert.Equal("9", host.Brick.ScopeConfiguration.ActiveScope.SettingsData.ParameterValue(settings.GetParameter(Path, "ATV320")));
 
             Steps.Select(host, WidgetType.Settings, 0).DeleteItem();
             Assert.Equal(string.Empty, Steps.Model(host, "CFG#FastScope|PRM#ParametersSetting|ATB#ParametersList"));

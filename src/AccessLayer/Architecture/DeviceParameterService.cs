@@ -165,6 +165,7 @@ namespace ScopeGUI.Architecture
             {
                 if(string.Equals(model.Id, childId))
                 {
+                    RemoveSubDevicesModels(model);
                     deviceModels.Remove(model);
                     deviceParameterTree.Remove(model.Id);
                     change = true;
@@ -175,6 +176,7 @@ namespace ScopeGUI.Architecture
                     IDeviceModel childDevice = model.GetSubDeviceById(childId);
                     if (childDevice != null)
                     {
+                        RemoveSubDevicesModels(childDevice);
                         childDevice.Parent.DeviceModels.Remove(childDevice);
                         deviceParameterTree.Remove(childDevice.Id);
                         change = true;
@@ -272,6 +274,13 @@ namespace ScopeGUI.Architecture
                     }
                 }
             }
+
+            UpdateCapabilities();
+            // trigger the event that the capabilities were changed
+            if (OnChanged != null)
+            {
+                OnChanged(this);
+            }
         }
 
         private void RemoveSubDevicesModels(IDeviceModel parentDevModel)
@@ -280,6 +289,7 @@ namespace ScopeGUI.Architecture
             {
                 RemoveSubDevicesModels(mod);
                 deviceParameterTree.Remove(mod.Id);
+                servicesManager.GetService<IScopeConfiguration>().RemovedFromUsedDevices(mod.DeviceName);
             }
             parentDevModel.DeviceModels.Clear();
         }
@@ -434,11 +444,11 @@ namespace ScopeGUI.Architecture
                     scopeCapabilities.MaxSupportedSettings = scopeCapabilities.MaxSupportedSettings + scopeSettings.ConfigurableParameters.Count;
 
                     // capture data
-                    scopeCapabilities.CaptureDataSupported = scopeCapabilities.CaptureDataSupported || scopeSettings.DataCapture.DataCaptureSupported;
                     if (scopeSettings.DataCapture.DataCaptureSupported)
                     {
-                        scopeCapabilities.MaxSupportedCapturedData = Math.Min(scopeCapabilities.MaxSupportedCapturedData, scopeSettings.DataCapture.MaxDataCapture);
+                        scopeCapabilities.MaxSupportedCapturedData = scopeCapabilities.CaptureDataSupported ? Math.Min(scopeCapabilities.MaxSupportedCapturedData, scopeSettings.DataCapture.MaxDataCapture) : scopeSettings.DataCapture.MaxDataCapture;
                     }
+                    scopeCapabilities.CaptureDataSupported = scopeCapabilities.CaptureDataSupported || scopeSettings.DataCapture.DataCaptureSupported;
 
                     // trigger
                     scopeCapabilities.ForceTriggerSupported = scopeCapabilities.ForceTriggerSupported || scopeSettings.Triggers.IsForceTriggerSupported;

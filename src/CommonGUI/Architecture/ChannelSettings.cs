@@ -155,9 +155,9 @@ namespace ScopeGUI.Architecture
                     foreach (IGroup parameterGroup in subGroup.GetSubgroups())
                     {
                         if (parameterGroup.Id.Contains(_Rate))
-                            rate = double.Parse(((ParametersManager.Valorizations.Attributes.IAttribute) parameterGroup.GetAttribute(_Value)).AsString());
+                            rate = double.Parse(((ParametersManager.Valorizations.Attributes.IAttribute) parameterGroup.GetAttribute(_Value)).AsString(), System.Globalization.CultureInfo.InvariantCulture);
                         else
-                            duration = double.Parse(((ParametersManager.Valorizations.Attributes.IAttribute) parameterGroup.GetAttribute(_Value)).AsString());
+                            duration = double.Parse(((ParametersManager.Valorizations.Attributes.IAttribute) parameterGroup.GetAttribute(_Value)).AsString(), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     this.supportedRateDurationCompatibilities.Add(new Rdc(rate, duration));
                 }

@@ -358,9 +358,9 @@ namespace ScopeGUI
 
                         foreach (KeyValuePair<double, double> point in item.RealData)
                         {
-                            txtWriter.Write(point.Key);
+                            txtWriter.Write(point.Key.ToString(CultureInfo.InvariantCulture));
                             txtWriter.Write(commaOperator);
-                            txtWriter.WriteLine(point.Value);
+                            txtWriter.WriteLine(point.Value.ToString(CultureInfo.InvariantCulture));
                         }
 
                         txtWriter.WriteLine("  ");

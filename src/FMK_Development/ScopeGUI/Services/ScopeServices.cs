@@ -136,7 +136,7 @@ namespace ScopeGUI.Architecture
                     IAttribute configProperty = systemConfigureScopeAttr.GetProperty(_Property_Enable_Id);
                     if (configProperty != null)
                     {
-                        configureEnable = true;
+                        configureEnable = configProperty.AsBoolean();
                         configProperty.ValueChanged += ConfigureEnableChanged;
                     }
                 }

@@ -236,6 +236,7 @@ namespace ScopeGUI.Controller
             SettingParameterInfo parameterInfo = GetParameter(path, deviceName);
             if (parameterInfo != null)
             {
+                parameterInfo.UserValue = parameterValue;
                 SetParameter(parameterInfo);
             }
         }

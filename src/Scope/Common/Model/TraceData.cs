@@ -295,7 +295,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
             set
             {
-                if (!this.name.Equals(value))
+                if (this.name != value)
                 {
                     if (this.modelName != null)
                     {

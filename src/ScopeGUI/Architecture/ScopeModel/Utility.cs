@@ -26,7 +26,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
         #endregion Fields
 
-        #region Methods (17)
+        #region Methods (16)
 
         /// <summary>Saves both scopes and the user preferences to the XML file that ScopeController.OpenConfiguration reads back.</summary>
         /// <param name="scopeConfiguration">The scope model</param>
@@ -53,7 +53,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                     writer.WriteStartElement(Constants.Channels);
                     writer.WriteAttributeString(Constants.Visible, ToXml(userPreference.ChannelVisible));
                     int index = 0;
-                    foreach (ChannelInfo channel in UsedFirst(scopeConfiguration.ActiveScope.Channels))
+                    foreach (ChannelInfo channel in scopeConfiguration.ActiveScope.Channels)
                     {
                         ChannelParameterInfo info = channel.ChannelParamInfo;
                         writer.WriteStartElement(ChannelElement + ++index);
@@ -222,10 +222,9 @@ namespace ScopeGUI.Architecture.ScopeModel
             WriteLists(writer, scope.Capture.ModelParameterDeviceNamesList, scope.Capture.ModelParametersList, scope.Capture.ModelParametersValues);
             writer.WriteEndElement();
 
-            // OpenConfiguration fills the channels in file order, skipping the unused ones: the used ones come first.
             writer.WriteStartElement(prefix + Constants.Channels);
             int index = 0;
-            foreach (ChannelInfo channel in UsedFirst(scope.Channels))
+            foreach (ChannelInfo channel in scope.Channels)
             {
                 writer.WriteStartElement(ChannelElement + ++index);
                 writer.WriteAttributeString(Constants.ParameterDeviceName, channel.DeviceName);
@@ -290,11 +289,6 @@ namespace ScopeGUI.Architecture.ScopeModel
             writer.WriteStartElement(name);
             writer.WriteAttributeString(Constants.Visible, ToXml(visible));
             writer.WriteEndElement();
-        }
-
-        private static IEnumerable<ChannelInfo> UsedFirst(IEnumerable<ChannelInfo> channels)
-        {
-            return channels.OrderBy(c => string.IsNullOrEmpty(c.ParameterPath));
         }
 
         private static string ToXml(bool value)

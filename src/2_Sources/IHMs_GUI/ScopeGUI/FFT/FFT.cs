@@ -46,16 +46,18 @@ namespace ScopeGUI
 
             int temp_start = fftSetting.StartingPoint;
 
-            if ((temp_start >= iInSize) || (0 < temp_start))
+            if ((temp_start >= iInSize) || (temp_start < 0))
             {
                 temp_start = 0;
             }
+
+            Array.Copy(data_real, temp_start, data_real, 0, iInSize - temp_start);
 
             psd(data_real, dSampleRateInSecond, iInSize - temp_start, WindowType.WINDOW_CARBOX, iOutSize, psdData, xfft, m_logarithm);
 
             nData = iOutSize / 2;
             maxX = 0;
-            maxY = 0;
+            maxY = double.NegativeInfinity;
             out_data.Clear();
             Dictionary<double, double> tempDictionary_data = new Dictionary<double, double>();
             for (int i = 0; i < nData; i++)
@@ -82,7 +84,7 @@ namespace ScopeGUI
 
             out_data = tempDictionary_data;
 
-            if (maxX == 0 || maxY == 0)
+            if (maxX == 0 || maxY == 0 || double.IsNegativeInfinity(maxY))
             {
                 out_data.Clear();
                 return false;

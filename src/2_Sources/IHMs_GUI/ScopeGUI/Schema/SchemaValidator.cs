@@ -73,6 +73,8 @@ namespace ScopeGUI
                 validationErrors.Clear();
             }
 
+            this.isInValid = false;
+
             this.xmlDocument.Schemas.Add(sc); 
             this.xmlDocument.Validate(eventHandler);
             Thread.Sleep(100);

@@ -429,7 +429,7 @@ namespace ScopeGUI.Controller
             }
 
             ConfigureScopeService();
-            return true;
+            return result;
         }
 
 
@@ -898,6 +898,7 @@ namespace ScopeGUI.Controller
                 else
                 {
                     list[index].ChannelParamInfo = null;
+                    index++;
                 }
             }
         }

@@ -632,6 +632,10 @@ namespace ScopeGUI.Architecture.ScopeModel
                     this.conditions[i].Linked = this.conditions[i + 1].Linked;
                     this.conditions[i].Value1 = this.conditions[i + 1].Value1;
                     this.conditions[i].Value2 = this.conditions[i + 1].Value2;
+                    this.conditions[i].Value3 = this.conditions[i + 1].Value3;
+                    this.conditions[i].Value4 = this.conditions[i + 1].Value4;
+                    this.conditions[i].Value5 = this.conditions[i + 1].Value5;
+                    this.conditions[i].LinkType = this.conditions[i + 1].LinkType;
                     this.conditions[i].ParameterDeviceName = this.conditions[i + 1].ParameterDeviceName;
                     this.conditions[i].ParameterId = this.conditions[i + 1].ParameterId;
                     this.conditions[i].TriggerParameter = this.conditions[i + 1].TriggerParameter;
@@ -643,6 +647,9 @@ namespace ScopeGUI.Architecture.ScopeModel
             this.conditions[lastIndex].Linked = false;
             this.conditions[lastIndex].Value1 = string.Empty;
             this.conditions[lastIndex].Value2 = string.Empty;
+            this.conditions[lastIndex].Value3 = string.Empty;
+            this.conditions[lastIndex].Value4 = string.Empty;
+            this.conditions[lastIndex].Value5 = string.Empty;
             this.conditions[lastIndex].ParameterDeviceName = string.Empty;
             this.conditions[lastIndex].ParameterId = string.Empty;
             this.conditions[lastIndex].TriggerParameter = null;
