@@ -1,10 +1,8 @@
 namespace ScopeGUI.Tests
 {
     using System;
-    using System.Globalization;
     using System.IO;
     using System.Linq;
-    using System.Threading;
     using System.Windows.Forms;
 
     using CommissioningHost;
@@ -88,16 +86,7 @@ namespace ScopeGUI.Tests
         {
             ScopeHost host = new ScopeHost(new AnsweringDialogs(), new ScopeView());
             ((IAttribute)host.Devices["ATV320"].GetElement("MDL#DeviceParameters|GRP#Scope|GRP#FastScope|GRP#FastSampling|GRP#FastRateDurationCompatibilities|GRP#Compatibility1|GRP#Rate|ATB#ScopeValue")).ChangeFromString(this, "62.5");
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                host.Start();
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+            Steps.InCulture("de-DE", host.Start);
 
             Assert.Equal(62.5, host.Brick.ServicesManager.GetService<IDeviceParameterService>().FastScopeCapabilities.SupportedRdc[0].Rate);
         }

@@ -167,6 +167,23 @@ namespace ScopeGUI.Tests
             }
         }
 
+        /// <summary>Runs a step with the window's thread in a culture, then gives the thread its culture back.</summary>
+        /// <param name="culture">The culture name.</param>
+        /// <param name="step">The step.</param>
+        internal static void InCulture(string culture, Action step)
+        {
+            System.Globalization.CultureInfo previous = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(culture);
+            try
+            {
+                step();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = previous;
+            }
+        }
+
         /// <summary>Reads an attribute of the scope model.</summary>
         /// <param name="host">The host.</param>
         /// <param name="path">The path under MDL#ExtraDataPM.</param>

@@ -8,7 +8,6 @@ namespace ScopeGUI.Tests
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
-    using System.Threading;
     using System.Xml;
 
     using NPOI.HSSF.UserModel;
@@ -64,17 +63,8 @@ namespace ScopeGUI.Tests
         [Fact]
         public void CsvExportUnderACommaCultureWritesTheTracePoints()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            string file;
-            try
-            {
-                file = this.session.Choose(ScopeFunctionServiceConstants.ScopeExportService, "traces.csv");
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+            string file = null;
+            Steps.InCulture("de-DE", () => file = this.session.Choose(ScopeFunctionServiceConstants.ScopeExportService, "traces.csv"));
 
             List<KeyValuePair<double, double>> points = ReadPoints(file);
             Assert.Equal(this.trace.RealData.Keys, points.Select(p => p.Key));
