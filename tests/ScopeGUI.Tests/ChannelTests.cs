@@ -12,7 +12,7 @@ namespace ScopeGUI.Tests
 
     using Xunit;
 
-    /// <summary>Shows the channels (job 3): their parameters, sampling and display, and the traces they are linked to.</summary>
+    /// <summary>Shows the channels: their parameters, sampling and display, and the traces they are linked to.</summary>
     public class ChannelTests
     {
         private const string Channel1 = "CFG#FastScope|CFG#FastChannels|PRM#Channel1|ATB#";

@@ -17,7 +17,7 @@ namespace ScopeGUI.Tests
 
     using Xunit;
 
-    /// <summary>Shows the start of the scope, the choice of the scope, the widgets, the device tree changes and the queries (jobs 1, 2, 13, 14, 16).</summary>
+    /// <summary>Shows the start of the scope, the choice of the scope, the widgets, the device tree changes and the queries.</summary>
     public class StartTests
     {
         /// <summary>Shows that Start reads the device tree, works out the capabilities, hands the controller to the scope panel, fills the views and sets the menu states.</summary>

@@ -12,7 +12,7 @@ namespace ScopeGUI.Tests
 
     using Xunit;
 
-    /// <summary>Shows the triggers, the parameter settings and the capture data (jobs 4, 5, 6).</summary>
+    /// <summary>Shows the triggers, the parameter settings and the capture data.</summary>
     public class TriggerSettingsCaptureTests
     {
         private const string Triggers = "CFG#FastScope|CFG#FastTriggers|";
