@@ -70,9 +70,9 @@ namespace ScopeGUI.Architecture
             }            
             deviceModels = new List<IDeviceModel>();
             deviceParameterTree = new Dictionary<string, IParametersManagerPort>();
-            IParametersManagerPort rootparameterManager = deviceTree.Element as IParametersManagerPort;            
-            deviceParameterTree.Add(deviceTree.Id, rootparameterManager);
-            rootDeviceModel = new DeviceModel(deviceTree.Id, rootparameterManager, null, servicesManager);            
+            IParametersManagerPort rootParameterManager = deviceTree.Element as IParametersManagerPort;            
+            deviceParameterTree.Add(deviceTree.Id, rootParameterManager);
+            rootDeviceModel = new DeviceModel(deviceTree.Id, rootParameterManager, null, servicesManager);            
 
             deviceTree.OnChildAdded += DeviceTree_OnChildAdded;
             deviceTree.OnChildRemoved += DeviceTree_OnChildRemoved;
@@ -328,7 +328,7 @@ namespace ScopeGUI.Architecture
                 {
                     scopeTypeSet = true;
 
-                    if (!config.IsModelReloadedFromfile)
+                    if (!config.IsModelReloadedFromFile)
                     {
                         if (FastScopeCapabilities.ScopeTypeSupported)
                         {
@@ -424,21 +424,21 @@ namespace ScopeGUI.Architecture
 
                     // channels                    
                     scopeCapabilities.MaxSupportedChannels = Math.Min(scopeCapabilities.MaxSupportedChannels, scopeSettings.Channels.MaxChannels);
-                    List<ScopeGUI.Controller.RateDuration> soportedDurations = CalculateObjectListIntersection(scopeCapabilities.SupportedDurations, scopeSettings.Channels.SupportedDurations);
+                    List<ScopeGUI.Controller.RateDuration> supportedDurations = CalculateObjectListIntersection(scopeCapabilities.SupportedDurations, scopeSettings.Channels.SupportedDurations);
                     scopeCapabilities.SupportedDurations.Clear();
-                    scopeCapabilities.SupportedDurations.AddRange(soportedDurations);
+                    scopeCapabilities.SupportedDurations.AddRange(supportedDurations);
 
-                    List<ScopeGUI.Controller.Preset> soportedPresets = CalculateObjectListIntersection(scopeCapabilities.SupportedPresetRates, scopeSettings.Channels.SupportedPresets);
+                    List<ScopeGUI.Controller.Preset> supportedPresets = CalculateObjectListIntersection(scopeCapabilities.SupportedPresetRates, scopeSettings.Channels.SupportedPresets);
                     scopeCapabilities.SupportedPresetRates.Clear();
-                    scopeCapabilities.SupportedPresetRates.AddRange(soportedPresets);
+                    scopeCapabilities.SupportedPresetRates.AddRange(supportedPresets);
 
-                    List<ScopeGUI.Controller.Rdc> soportedRdc = CalculateObjectListIntersection(scopeCapabilities.SupportedRdc, scopeSettings.Channels.SupportedRateDurationCompatibilities);
+                    List<ScopeGUI.Controller.Rdc> supportedRdc = CalculateObjectListIntersection(scopeCapabilities.SupportedRdc, scopeSettings.Channels.SupportedRateDurationCompatibilities);
                     scopeCapabilities.SupportedRdc.Clear();
-                    scopeCapabilities.SupportedRdc.AddRange(soportedRdc);
+                    scopeCapabilities.SupportedRdc.AddRange(supportedRdc);
 
-                    List<ScopeGUI.Controller.RateDuration> soportedRates = CalculateObjectListIntersection(scopeCapabilities.SupportedRates, scopeSettings.Channels.SupportedRates);
+                    List<ScopeGUI.Controller.RateDuration> supportedRates = CalculateObjectListIntersection(scopeCapabilities.SupportedRates, scopeSettings.Channels.SupportedRates);
                     scopeCapabilities.SupportedRates.Clear();
-                    scopeCapabilities.SupportedRates.AddRange(soportedRates);
+                    scopeCapabilities.SupportedRates.AddRange(supportedRates);
 
                     // settings
                     scopeCapabilities.MaxSupportedSettings = scopeCapabilities.MaxSupportedSettings + scopeSettings.ConfigurableParameters.Count;
@@ -454,25 +454,25 @@ namespace ScopeGUI.Architecture
                     scopeCapabilities.ForceTriggerSupported = scopeCapabilities.ForceTriggerSupported || scopeSettings.Triggers.IsForceTriggerSupported;
                     scopeCapabilities.TriggerDisableSupported = scopeCapabilities.TriggerDisableSupported || scopeSettings.Triggers.IsTriggerDisableSupported;
 
-                    List<ScopeGUI.Architecture.ScopeModel.EnumDataObject> soportedTriggerConditions = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerConditions, scopeSettings.Triggers.SupportedConditions);
+                    List<ScopeGUI.Architecture.ScopeModel.EnumDataObject> supportedTriggerConditions = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerConditions, scopeSettings.Triggers.SupportedConditions);
                     scopeCapabilities.SupportedTriggerConditions.Clear();
-                    scopeCapabilities.SupportedTriggerConditions.AddRange(soportedTriggerConditions);
+                    scopeCapabilities.SupportedTriggerConditions.AddRange(supportedTriggerConditions);
 
-                    List<ScopeGUI.Controller.RateDuration> soportedTriggerDelays = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerDelays, scopeSettings.Triggers.SupportedDelays);
+                    List<ScopeGUI.Controller.RateDuration> supportedTriggerDelays = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerDelays, scopeSettings.Triggers.SupportedDelays);
                     scopeCapabilities.SupportedTriggerDelays.Clear();
-                    scopeCapabilities.SupportedTriggerDelays.AddRange(soportedTriggerDelays);
+                    scopeCapabilities.SupportedTriggerDelays.AddRange(supportedTriggerDelays);
 
-                    List<ScopeGUI.Controller.RateDuration> soportedTriggerFilters = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerFilters, scopeSettings.Triggers.SupportedFilters);
+                    List<ScopeGUI.Controller.RateDuration> supportedTriggerFilters = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerFilters, scopeSettings.Triggers.SupportedFilters);
                     scopeCapabilities.SupportedTriggerFilters.Clear();
-                    scopeCapabilities.SupportedTriggerFilters.AddRange(soportedTriggerFilters);
+                    scopeCapabilities.SupportedTriggerFilters.AddRange(supportedTriggerFilters);
 
-                    List<ScopeGUI.Architecture.ScopeModel.EnumDataObject> soportedTriggerModes = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerModes, scopeSettings.Triggers.SupportedModes);
+                    List<ScopeGUI.Architecture.ScopeModel.EnumDataObject> supportedTriggerModes = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerModes, scopeSettings.Triggers.SupportedModes);
                     scopeCapabilities.SupportedTriggerModes.Clear();
-                    scopeCapabilities.SupportedTriggerModes.AddRange(soportedTriggerModes);
+                    scopeCapabilities.SupportedTriggerModes.AddRange(supportedTriggerModes);
 
-                    List<ScopeGUI.Architecture.ScopeModel.EnumDataObject> soportedTriggerTypes = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerTypes, scopeSettings.Triggers.SupportedTypes);
+                    List<ScopeGUI.Architecture.ScopeModel.EnumDataObject> supportedTriggerTypes = CalculateObjectListIntersection(scopeCapabilities.SupportedTriggerTypes, scopeSettings.Triggers.SupportedTypes);
                     scopeCapabilities.SupportedTriggerTypes.Clear();
-                    scopeCapabilities.SupportedTriggerTypes.AddRange(soportedTriggerTypes);
+                    scopeCapabilities.SupportedTriggerTypes.AddRange(supportedTriggerTypes);
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace ScopeGUI.Controller
             TreeNode rootNode = new TreeNode();
             LoadDataCaptureparameter(iDeviceParameterService.RootDeviceModel, rootNode);
             //supprime les configs vides
-            RemoveEmtyConfigNode(rootNode);
+            RemoveEmptyConfigNode(rootNode);
 
             return rootNode;
         }
@@ -102,7 +102,7 @@ namespace ScopeGUI.Controller
             return config;
         }
 
-        private void RemoveEmtyConfigNode(TreeNode rootNode)
+        private void RemoveEmptyConfigNode(TreeNode rootNode)
         {
             Dictionary<TreeNode, TreeNode> nodeToRemoveDictionary = new Dictionary<TreeNode, TreeNode>();
             foreach (TreeNode configAppNode in rootNode.Nodes)

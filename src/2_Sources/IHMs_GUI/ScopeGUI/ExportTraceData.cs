@@ -500,22 +500,22 @@ namespace ScopeGUI
         /// <returns>Paramter name</returns>
         private static string GetParameterName(TraceData traceData)
         {
-            string paramterName = string.Empty;
+            string parameterName = string.Empty;
 
             if (string.IsNullOrEmpty(traceData.Name))
             {
-                paramterName = Utility._GetIdFromModelParameterPath(traceData.ParameterPath);
-                if (string.IsNullOrEmpty(paramterName))
+                parameterName = Utility._GetIdFromModelParameterPath(traceData.ParameterPath);
+                if (string.IsNullOrEmpty(parameterName))
                 {
-                    paramterName = traceData.ParameterPath;
+                    parameterName = traceData.ParameterPath;
                 }
             }
             else
             {
-                paramterName = traceData.Name;
+                parameterName = traceData.Name;
             }
 
-            return paramterName;
+            return parameterName;
         }
     }
 }

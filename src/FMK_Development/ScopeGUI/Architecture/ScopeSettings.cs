@@ -22,7 +22,7 @@ namespace ScopeGUI.Architecture
 
         private const string _GrpFastSettingsParameter = "FastSupportedParametersSettings";
         private const string _GrpSlowSettingsParameter = "SlowSupportedParametersSettings";
-        private const string _RamainingRecordingTimeType = "RemainingRecordingTimeType";
+        private const string _RemainingRecordingTimeType = "RemainingRecordingTimeType";
         private const string _RemainingRecordingTimeSupported = "SupportedRemainingRecordingTime";
         private const string _ScopeTypeSupported = "ScopeTypeSupported";
         private const string _PersistTraceData = "PersistTraceData";
@@ -146,7 +146,7 @@ namespace ScopeGUI.Architecture
             }
 
             RemainingTimeSupported = scopeTypeGroup.GetAttribute(_RemainingRecordingTimeSupported).AsBoolean();
-            RemainingTimeUnit = scopeTypeGroup.GetAttribute(_RamainingRecordingTimeType).AsString();
+            RemainingTimeUnit = scopeTypeGroup.GetAttribute(_RemainingRecordingTimeType).AsString();
 
             var persistTraceDataAttribute = scopeTypeGroup.GetAttribute(_PersistTraceData);
             if (persistTraceDataAttribute != null)

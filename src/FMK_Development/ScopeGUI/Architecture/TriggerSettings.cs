@@ -139,7 +139,7 @@ namespace ScopeGUI.Architecture
                 return false;
             }
 
-            #region Sartmapping
+            #region Start mapping
 
             IGroup triggerParams;
             IGroup triggerGroup;

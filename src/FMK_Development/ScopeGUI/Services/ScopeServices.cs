@@ -88,12 +88,12 @@ namespace ScopeGUI.Architecture
 
             if (scopeModel != null)
             {
-                IConfiguration servicessConfiguration = scopeModel.GetConfiguration(CONFIG_NAME_SCOPE_SERVICES);
-                systemStartAcquisitionAttr = servicessConfiguration.GetAttribute(_ServiceStartAcquisition) as UInt32EnumAttribute;
-                systemStopAcquisitionAttr = servicessConfiguration.GetAttribute(_ServiceStopAcquisition) as UInt32EnumAttribute;
-                systemConfigureScopeAttr = servicessConfiguration.GetAttribute(_ServiceConfigureScope) as UInt32EnumAttribute;
-                systemForceTriggerStartAttr = servicessConfiguration.GetAttribute(_ServiceStartForceTrigger) as UInt32EnumAttribute;
-                systemForceTriggerStopAttr = servicessConfiguration.GetAttribute(_ServiceStopForceTrigger) as UInt32EnumAttribute;
+                IConfiguration servicesConfiguration = scopeModel.GetConfiguration(CONFIG_NAME_SCOPE_SERVICES);
+                systemStartAcquisitionAttr = servicesConfiguration.GetAttribute(_ServiceStartAcquisition) as UInt32EnumAttribute;
+                systemStopAcquisitionAttr = servicesConfiguration.GetAttribute(_ServiceStopAcquisition) as UInt32EnumAttribute;
+                systemConfigureScopeAttr = servicesConfiguration.GetAttribute(_ServiceConfigureScope) as UInt32EnumAttribute;
+                systemForceTriggerStartAttr = servicesConfiguration.GetAttribute(_ServiceStartForceTrigger) as UInt32EnumAttribute;
+                systemForceTriggerStopAttr = servicesConfiguration.GetAttribute(_ServiceStopForceTrigger) as UInt32EnumAttribute;
 
                 //
                 // Configuration des Services

@@ -61,7 +61,7 @@ namespace ScopeGUI.Controller
             TreeNode deviceParameterNode = new TreeNode();
 
             LoadDataCaptureparameter(iDeviceParameterService.RootDeviceModel, deviceParameterNode);
-            RemoveEmtyConfigNode(deviceParameterNode);
+            RemoveEmptyConfigNode(deviceParameterNode);
 
             return deviceParameterNode;
         }
@@ -120,7 +120,7 @@ namespace ScopeGUI.Controller
             return tn;
         }
 
-        private void RemoveEmtyConfigNode(TreeNode rootNode)
+        private void RemoveEmptyConfigNode(TreeNode rootNode)
         {
             Dictionary<TreeNode, TreeNode> nodes = new Dictionary<TreeNode, TreeNode>();
             foreach (TreeNode model in rootNode.Nodes)

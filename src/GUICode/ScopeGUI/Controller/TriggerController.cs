@@ -66,7 +66,7 @@ namespace ScopeGUI.Controller
             LoadTriggerParameter(iDeviceParameterService.RootDeviceModel, triggerParameterNode);
 
             //Remove empty config-node
-            RemoveEmtyConfigNode(triggerParameterNode);
+            RemoveEmptyConfigNode(triggerParameterNode);
 
             return triggerParameterNode;
         }
@@ -132,7 +132,7 @@ namespace ScopeGUI.Controller
             return tn;
         }
 
-        private void RemoveEmtyConfigNode(TreeNode rootNode)
+        private void RemoveEmptyConfigNode(TreeNode rootNode)
         {
             Dictionary<TreeNode, TreeNode> nodes = new Dictionary<TreeNode, TreeNode>();
             foreach (TreeNode model in rootNode.Nodes)
@@ -214,12 +214,12 @@ namespace ScopeGUI.Controller
                 throw new ArgumentNullException("parameterInfo");
             }
 
-            bool restult = iScopeConfiguration.ActiveScope.Triggers.ActiveTrigger.TriggerList[(int)triggerList].RemoveParameter(parameterInfo);
+            bool result = iScopeConfiguration.ActiveScope.Triggers.ActiveTrigger.TriggerList[(int)triggerList].RemoveParameter(parameterInfo);
 
             //Configure the data
             ConfigureScopeService();
 
-            return restult;
+            return result;
         }
 
         /// <summary>

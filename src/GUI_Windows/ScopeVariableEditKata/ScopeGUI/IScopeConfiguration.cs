@@ -64,14 +64,14 @@ namespace ScopeGUI.Architecture.ScopeModel
         /// <summary>
         /// Checks whether the file was reloaded from file
         /// </summary>
-        bool IsModelReloadedFromfile { get; }
+        bool IsModelReloadedFromFile { get; }
         /// <summary>
         /// Sets the state of the persistance of the trace
         /// </summary>
         /// <param name="state">True or False</param>
-        void SetTraceDataPersistanceSate(bool state);
+        void SetTraceDataPersistenceState(bool state);
         /// <summary>
-        /// Sets the state of initialization of IsTraceDataPersisted and IsModelReloadedFromfile to Null
+        /// Sets the state of initialization of IsTraceDataPersisted and IsModelReloadedFromFile to Null
         /// </summary>
         void InitializeTraceDataPersistedState();
         /// <summary>

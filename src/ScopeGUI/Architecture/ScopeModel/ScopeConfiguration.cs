@@ -235,7 +235,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         }
 
         /// <summary>Gets whether the model came with a scope type chosen, that is from a file.</summary>
-        public bool IsModelReloadedFromfile
+        public bool IsModelReloadedFromFile
         {
             get { return this.isModelReloadedFromFile ?? false; }
         }
@@ -267,7 +267,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
         /// <summary>Sets whether the host persisted the trace data.</summary>
         /// <param name="state">The state</param>
-        public void SetTraceDataPersistanceSate(bool state)
+        public void SetTraceDataPersistenceState(bool state)
         {
             this.isTraceDataPersisted = state;
         }

@@ -109,7 +109,7 @@ namespace ScopeGUI.Controller
             TreeNode deviceNode = new TreeNode();
             LoadDataCaptureparameter2(iDeviceParameterService.RootDeviceModel, deviceNode);
 
-            RemoveEmtyConfigNode(deviceNode);
+            RemoveEmptyConfigNode(deviceNode);
             return deviceNode;
         }
 
@@ -177,7 +177,7 @@ namespace ScopeGUI.Controller
             return newConfigNode;
         }
 
-        private static void RemoveEmtyConfigNode(TreeNode rootNode)
+        private static void RemoveEmptyConfigNode(TreeNode rootNode)
         {
             Dictionary<TreeNode, TreeNode> dictionary = new Dictionary<TreeNode, TreeNode>();
             foreach (var element in rootNode.Nodes)

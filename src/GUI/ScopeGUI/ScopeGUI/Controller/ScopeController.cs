@@ -249,7 +249,7 @@ namespace ScopeGUI.Controller
         /// <value>
         /// <c>true</c> if [supported persist trace data]; otherwise, <c>false</c>.
         /// </value>
-        public bool IsTraceDataPersistenceSuported
+        public bool IsTraceDataPersistenceSupported
         {
             get
             {
@@ -535,10 +535,10 @@ namespace ScopeGUI.Controller
                     }
 
                     var userPreferences = new UserPreference();
-                    XmlNode userPreferanceNode = mainNode["UserPreference"];
-                    if (userPreferanceNode != null)
+                    XmlNode userPreferenceNode = mainNode["UserPreference"];
+                    if (userPreferenceNode != null)
                     {
-                        foreach (XmlNode node in userPreferanceNode)
+                        foreach (XmlNode node in userPreferenceNode)
                         {
                             switch (node.Name)
                             {
@@ -1008,7 +1008,7 @@ namespace ScopeGUI.Controller
         /// <param name="state">State</param>
         public void SetTraceDataPersistence(bool state)
         {
-            this.iScopeConfiguration.SetTraceDataPersistanceSate(state);
+            this.iScopeConfiguration.SetTraceDataPersistenceState(state);
         }
 
         /// <summary>
