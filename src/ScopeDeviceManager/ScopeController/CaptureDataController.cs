@@ -43,14 +43,14 @@ namespace ScopeGUI.Controller
         private TreeNode GetParameterListFromDevice()
         {
             TreeNode rootNode = new TreeNode();
-            LoadDataCaptureparameter(iDeviceParameterService.RootDeviceModel, rootNode);
+            LoadDataCaptureParameter(iDeviceParameterService.RootDeviceModel, rootNode);
             //supprime les configs vides
             RemoveEmptyConfigNode(rootNode);
 
             return rootNode;
         }
 
-        private void LoadDataCaptureparameter(IDeviceModel iDeviceModel, TreeNode parent)
+        private void LoadDataCaptureParameter(IDeviceModel iDeviceModel, TreeNode parent)
         {
             parent.Text = iDeviceModel.DeviceLabel;
             TreeNode nodeModel = new TreeNode();
@@ -83,10 +83,10 @@ namespace ScopeGUI.Controller
 
             foreach (IDeviceModel item in iDeviceModel.DeviceModels)
             {
-                TreeNode nodemodel = new TreeNode(item.DeviceLabel);
-                parent.Nodes.Add(nodemodel);
+                TreeNode childNode = new TreeNode(item.DeviceLabel);
+                parent.Nodes.Add(childNode);
 
-                LoadDataCaptureparameter(item, nodemodel);
+                LoadDataCaptureParameter(item, childNode);
             }
         }
 
@@ -137,18 +137,18 @@ namespace ScopeGUI.Controller
             {
                 iScopeConfiguration.ActiveScope.Capture.CaptureEnable = true;
             }
-            bool brino = iScopeConfiguration.ActiveScope.Capture.AddParameter(parameterInfo);
+            bool result = iScopeConfiguration.ActiveScope.Capture.AddParameter(parameterInfo);
             ConfigureScopeService();
-            return brino;
+            return result;
         }
 
         public bool RemoveParameter(CaptureDataParameterInfo parameterInfo)
         {
             if (parameterInfo == null)
                 throw new ArgumentNullException("parameterInfo");
-            bool brino = iScopeConfiguration.ActiveScope.Capture.RemoveParameter(parameterInfo);
+            bool result = iScopeConfiguration.ActiveScope.Capture.RemoveParameter(parameterInfo);
             ConfigureScopeService();
-            return brino;
+            return result;
         }
 
         public CaptureDataParameterInfo GetParameter(string path, string deviceName)
@@ -162,9 +162,9 @@ namespace ScopeGUI.Controller
         {
             if (oldParameterInfo == null | newParameterInfo == null)
                 throw new ArgumentNullException("oldParameterInfo");
-            bool brino = iScopeConfiguration.ActiveScope.Capture.ModifyParameter(oldParameterInfo, newParameterInfo);
+            bool result = iScopeConfiguration.ActiveScope.Capture.ModifyParameter(oldParameterInfo, newParameterInfo);
             ConfigureScopeService();
-            return brino;
+            return result;
         }
 
         public void ReloadData()

@@ -60,13 +60,13 @@ namespace ScopeGUI.Controller
         {
             TreeNode deviceParameterNode = new TreeNode();
 
-            LoadDataCaptureparameter(iDeviceParameterService.RootDeviceModel, deviceParameterNode);
+            LoadSettingsParameter(iDeviceParameterService.RootDeviceModel, deviceParameterNode);
             RemoveEmptyConfigNode(deviceParameterNode);
 
             return deviceParameterNode;
         }
 
-        private void LoadDataCaptureparameter(IDeviceModel iDeviceModel, TreeNode parent)
+        private void LoadSettingsParameter(IDeviceModel iDeviceModel, TreeNode parent)
         {
             parent.Text = iDeviceModel.DeviceLabel;
             TreeNode currentNode = new TreeNode();
@@ -102,20 +102,20 @@ namespace ScopeGUI.Controller
             {
                 TreeNode node = new TreeNode(deviceModel.DeviceLabel);
                 parent.Nodes.Add(node);
-                LoadDataCaptureparameter(deviceModel, node);
+                LoadSettingsParameter(deviceModel, node);
             }
         }
 
-        private TreeNode AddConfig(TreeNode deviceParameterNode, string p)
+        private TreeNode AddConfig(TreeNode deviceParameterNode, string configName)
         {
             foreach (TreeNode node in deviceParameterNode.Nodes)
             {
-                if (node.Text.Equals(p))
+                if (node.Text.Equals(configName))
                 {
                     return node;
                 }
             }
-            TreeNode tn = new TreeNode(p);
+            TreeNode tn = new TreeNode(configName);
             deviceParameterNode.Nodes.Add(tn);
             return tn;
         }
@@ -136,9 +136,9 @@ namespace ScopeGUI.Controller
                     }
                 }
             }
-            foreach (KeyValuePair<TreeNode, TreeNode> key in nodes)
+            foreach (KeyValuePair<TreeNode, TreeNode> pair in nodes)
             {
-                key.Value.Nodes.Remove(key.Key);
+                pair.Value.Nodes.Remove(pair.Key);
             }
         }
 

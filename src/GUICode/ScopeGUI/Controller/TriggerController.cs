@@ -118,16 +118,16 @@ namespace ScopeGUI.Controller
             }
         }
 
-        private TreeNode AddConfig(TreeNode deviceParameterNode, string path)
+        private TreeNode AddConfig(TreeNode deviceParameterNode, string configName)
         {
             foreach (TreeNode node in deviceParameterNode.Nodes)
             {
-                if (node.Text.Equals(path))
+                if (node.Text.Equals(configName))
                 {
                     return node;
                 }
             }
-            TreeNode tn = new TreeNode(path);
+            TreeNode tn = new TreeNode(configName);
             deviceParameterNode.Nodes.Add(tn);
             return tn;
         }
@@ -148,9 +148,9 @@ namespace ScopeGUI.Controller
                     }
                 }
             }
-            foreach (KeyValuePair<TreeNode, TreeNode> key in nodes)
+            foreach (KeyValuePair<TreeNode, TreeNode> pair in nodes)
             {
-                key.Value.Nodes.Remove(key.Key);
+                pair.Value.Nodes.Remove(pair.Key);
             }
         }
 

@@ -102,18 +102,18 @@ namespace ScopeGUI.Controller
             return GetParameterListFromDevice();
         }
 
-        #region DataCapture2
+        #region Parameter Tree
 
         private TreeNode GetParameterListFromDevice()
         {
             TreeNode deviceNode = new TreeNode();
-            LoadDataCaptureparameter2(iDeviceParameterService.RootDeviceModel, deviceNode);
+            LoadChannelParameter(iDeviceParameterService.RootDeviceModel, deviceNode);
 
             RemoveEmptyConfigNode(deviceNode);
             return deviceNode;
         }
 
-        private static void LoadDataCaptureparameter2(IDeviceModel iDeviceModel, TreeNode parent)
+        private static void LoadChannelParameter(IDeviceModel iDeviceModel, TreeNode parent)
         {
             parent.Text = iDeviceModel.DeviceLabel;
 
@@ -123,23 +123,23 @@ namespace ScopeGUI.Controller
             foreach (var childItem in lstChannelParameterInfo)
             {
                 TreeNode relativeNode = new TreeNode();
-                var str = childItem.Path.Split(SPLITTER);
+                var pathParts = childItem.Path.Split(SPLITTER);
 
-                foreach (var st in str)
+                foreach (var pathPart in pathParts)
                 {
-                    if (st.Contains(MDL))
+                    if (pathPart.Contains(MDL))
                     {
-                        parameterNode.Text = st.Substring(4, st.Length - 4);
+                        parameterNode.Text = pathPart.Substring(4, pathPart.Length - 4);
                     }
-                    else if (st.Contains(CFGMAIN))
+                    else if (pathPart.Contains(CFGMAIN))
                     {
                         
                     }
-                    else if (st.Contains(CFG))
+                    else if (pathPart.Contains(CFG))
                     {
-                        relativeNode = AddConfig(parameterNode, st.Substring(4, st.Length - 4));
+                        relativeNode = AddConfig(parameterNode, pathPart.Substring(4, pathPart.Length - 4));
                     }
-                    else if (st.Contains(PRM))
+                    else if (pathPart.Contains(PRM))
                     {
                         var parameterChildNode = new TreeNode(childItem.ParameterCaption(0) + (string.IsNullOrEmpty(childItem.ParameterCaption(1)) ? String.Empty : " : " + childItem.ParameterCaption(1)));
                         parameterChildNode.Tag = childItem;
@@ -158,7 +158,7 @@ namespace ScopeGUI.Controller
             {
                 TreeNode childNode = new TreeNode(iDevice.DeviceLabel);
                 parent.Nodes.Add(childNode);
-                LoadDataCaptureparameter2(iDevice, childNode);
+                LoadChannelParameter(iDevice, childNode);
             }
         }        
 

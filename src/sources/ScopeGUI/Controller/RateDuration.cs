@@ -88,8 +88,7 @@ namespace ScopeGUI.Controller
         {
             unchecked
             {
-                var hashCode = value.GetHashCode();
-                return hashCode;
+                return value.GetHashCode();
             }
         }
         

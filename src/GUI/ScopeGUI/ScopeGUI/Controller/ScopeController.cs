@@ -471,7 +471,7 @@ namespace ScopeGUI.Controller
 
                     //Loaded Devices
                     var usedDeviceIds = new List<string>(iScopeConfiguration.UsedDevices.Split(','));
-                    var scopeDeviceIds = mainNode["UsedDevices"].Attributes["value"].Value.ToString().Split(',');
+                    var scopeDeviceIds = mainNode["UsedDevices"].Attributes["value"].Value.Split(',');
                     bool allDevicesFound = true;
 
                     foreach (var scopeDeviceId in scopeDeviceIds)
@@ -807,13 +807,13 @@ namespace ScopeGUI.Controller
             }
         }
 
-        private void AddCondition(string triggerId, XmlNode trigger1, ScopeGUI.Architecture.ScopeModel.TriggerData trigger, ScopeType scopeType)
+        private void AddCondition(string conditionId, XmlNode conditionElement, ScopeGUI.Architecture.ScopeModel.TriggerData trigger, ScopeType scopeType)
         {
-            TriggerCondition triggerCondition = GetTriggerCondition(triggerId, trigger);
+            TriggerCondition triggerCondition = GetTriggerCondition(conditionId, trigger);
             if (triggerCondition == null)
                 throw new InvalidScopeConfigFileException();
 
-            foreach (XmlNode conditionNode in trigger1)
+            foreach (XmlNode conditionNode in conditionElement)
             {
                 switch (conditionNode.Name)
                 {
@@ -859,11 +859,11 @@ namespace ScopeGUI.Controller
             }
         }
 
-        private TriggerCondition GetTriggerCondition(string triggerId, ScopeGUI.Architecture.ScopeModel.TriggerData trigger)
+        private TriggerCondition GetTriggerCondition(string conditionId, ScopeGUI.Architecture.ScopeModel.TriggerData trigger)
         {
             foreach (TriggerCondition triggerCondition in trigger.Conditions)
             {
-                if (triggerCondition.Id.Equals(triggerId))
+                if (triggerCondition.Id.Equals(conditionId))
                     return triggerCondition;
             }
             return null;
@@ -981,11 +981,11 @@ namespace ScopeGUI.Controller
         private EnumDataObject GetEnumDataObject(IEnumerable<EnumDataObject> list, string value)
         {
             EnumDataObject result = null;
-            foreach (EnumDataObject triggerMode in list)
+            foreach (EnumDataObject enumDataObject in list)
             {
-                if (triggerMode.Id.Equals(value, StringComparison.InvariantCultureIgnoreCase))
+                if (enumDataObject.Id.Equals(value, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    result = triggerMode;
+                    result = enumDataObject;
                     break;
                 }
             }
