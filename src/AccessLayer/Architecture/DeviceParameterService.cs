@@ -5,7 +5,6 @@ using ScopeGUI.Services;
 using ScopeGUI.tools;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 
 namespace ScopeGUI.Architecture
 {
@@ -62,8 +61,6 @@ namespace ScopeGUI.Architecture
         public DeviceParameterService(ITreeElement deviceTree, ServiceManager servicesManager)
         {
             this.servicesManager = servicesManager;
-            Stopwatch stopWatch = new Stopwatch();
-            stopWatch.Start();            
             if(deviceTree == null)
             {
                 throw new ArgumentNullException("deviceTree", "Device Tree is null");
@@ -181,7 +178,7 @@ namespace ScopeGUI.Architecture
                         deviceParameterTree.Remove(childDevice.Id);
                         change = true;
 
-                        servicesManager.GetService<IScopeConfiguration>().RemovedFromUsedDevices(childDevice.DeviceName);
+                        servicesManager.GetService<IScopeConfiguration>().RemoveFromUsedDevices(childDevice.DeviceName);
                         break;
                     }
                 }
@@ -214,10 +211,10 @@ namespace ScopeGUI.Architecture
                 }
                 else
                 {
-                    IDeviceModel child2 = model.GetSubDeviceById(parent.Id);
-                    if (child2 != null)
+                    IDeviceModel subDeviceModel = model.GetSubDeviceById(parent.Id);
+                    if (subDeviceModel != null)
                     {
-                        parentModel = child2;
+                        parentModel = subDeviceModel;
                         break;
                     }
                 }
@@ -255,18 +252,18 @@ namespace ScopeGUI.Architecture
 
         // this event is triggered when we remove a Device Model from the Model Parameter Tree
         // We need to remove all Device Model Capabilities and Subdevices and Model Capabilities
-        private void DeviceTree_OnAllChildsRemoved(ITreeElement remParentDevModel)
+        private void DeviceTree_OnAllChildsRemoved(ITreeElement parent)
         {
             foreach (IDeviceModel model in deviceModels)
             {
-                if (string.Equals(model.Id, remParentDevModel.Id))
+                if (string.Equals(model.Id, parent.Id))
                 {
                     RemoveSubDevicesModels(model);
                     break;
                 }
                 else
                 {
-                    IDeviceModel childModel = model.GetSubDeviceById(remParentDevModel.Id);
+                    IDeviceModel childModel = model.GetSubDeviceById(parent.Id);
                     if (childModel != null)
                     {
                         RemoveSubDevicesModels(childModel);
@@ -289,7 +286,7 @@ namespace ScopeGUI.Architecture
             {
                 RemoveSubDevicesModels(mod);
                 deviceParameterTree.Remove(mod.Id);
-                servicesManager.GetService<IScopeConfiguration>().RemovedFromUsedDevices(mod.DeviceName);
+                servicesManager.GetService<IScopeConfiguration>().RemoveFromUsedDevices(mod.DeviceName);
             }
             parentDevModel.DeviceModels.Clear();
         }

@@ -28,15 +28,15 @@ namespace ScopeGUI.Architecture
             this.parent = parent;
             this.id = devId;
             string elementName = null;
-            int length = devId.LastIndexOf(',');
-            string deviceName = devId.Substring(length + 1);
-            if (length == 0)
+            int commaIndex = devId.LastIndexOf(',');
+            string deviceName = devId.Substring(commaIndex + 1);
+            if (commaIndex == 0)
             {
                 elementName = deviceName;
             }
-            else if (length > 0)
+            else if (commaIndex > 0)
             {
-                elementName = devId.Substring(0, length);
+                elementName = devId.Substring(0, commaIndex);
             }
             this.deviceName = deviceName;
             this.deviceLabel = elementName;

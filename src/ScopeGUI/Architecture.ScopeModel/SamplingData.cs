@@ -71,10 +71,10 @@ namespace ScopeGUI.Architecture.ScopeModel
             if (extraDataPMModel.GetConfiguration("ScopeConfig") == null)
                 return;
 
-            var acquisitionConfigurationParameter = extraDataPMModel.GetConfiguration(scopeType.ToString()).GetParameter("Sampling");
-            modelRate = (DoubleAttribute)acquisitionConfigurationParameter.GetAttribute("SelectedRate");
-            modelDuration = (DoubleAttribute)acquisitionConfigurationParameter.GetAttribute("SelectedDuration");
-            modelPreset = (StringAttribute)acquisitionConfigurationParameter.GetAttribute("SelectedPresetRate");
+            var samplingParameter = extraDataPMModel.GetConfiguration(scopeType.ToString()).GetParameter("Sampling");
+            modelRate = (DoubleAttribute)samplingParameter.GetAttribute("SelectedRate");
+            modelDuration = (DoubleAttribute)samplingParameter.GetAttribute("SelectedDuration");
+            modelPreset = (StringAttribute)samplingParameter.GetAttribute("SelectedPresetRate");
             rate = modelRate.Value;
             duration = modelDuration.Value;
             preset = modelPreset.Value;

@@ -131,10 +131,10 @@ namespace ScopeGUI.Architecture.ScopeModel
                 modelScopeStateCurrent.ValueChanged += modelScopeStateCurrent_ValueChanged;
             }
 
-            var modelWindowSize = (DoubleAttribute)scopeAcquisitionConfig.GetAttribute("WindowPoints");
-            if (modelWindowSize != null)
+            var modelWindowPoints = (DoubleAttribute)scopeAcquisitionConfig.GetAttribute("WindowPoints");
+            if (modelWindowPoints != null)
             {
-                WindowPoints = modelWindowSize.Value;
+                WindowPoints = modelWindowPoints.Value;
             }
         }
 

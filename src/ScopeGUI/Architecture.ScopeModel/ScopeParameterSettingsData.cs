@@ -19,7 +19,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         private ListOfStringsAttribute modelParameterDeviceNamesList;
         private ListOfStringsAttribute modelParametersList;
         private ListOfStringsAttribute modelParametersValues;
-        private bool bParameterDeviceNamesList;
+        private bool bParameterDeviceNamesListUpdated;
         private bool bParametersListUpdated;
         private bool bParametersValuesUpdated;
         private ServiceManager servicesManager;
@@ -66,7 +66,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 if (!string.IsNullOrEmpty(value))
                 {
                     modelParameterDeviceNamesList.ChangeFromString(this, value);
-                    bParameterDeviceNamesList = true;
+                    bParameterDeviceNamesListUpdated = true;
                     UpdateParameterList();
                 }
             }
@@ -115,7 +115,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             if (extraDataPMModel.GetConfiguration("ScopeConfig") == null)
                 return;
 
-            bParameterDeviceNamesList = true;
+            bParameterDeviceNamesListUpdated = true;
             bParametersListUpdated = true;
             bParametersValuesUpdated = true;
             IConfiguration settingsConfiguration = extraDataPMModel.GetConfiguration(scopeType.ToString());
@@ -129,7 +129,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
         private void UpdateParameterList()
         {
-            if (bParameterDeviceNamesList && bParametersListUpdated && bParametersValuesUpdated)
+            if (bParameterDeviceNamesListUpdated && bParametersListUpdated && bParametersValuesUpdated)
             {
                 parameterList.Clear();
                 parameterValue.Clear();
@@ -151,7 +151,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                         // just keep empty in case no exception fom the service.
                     }
 
-                    SettingParameterInfo parameterInfoFromDeviceModel = (SettingParameterInfo)Utility.GetParameterInfoFromDeviceModel<SettingParameterInfo>(deviceParameterService.RootDeviceModel, scopeType, deviceName, parameterTreePath);
+                    SettingParameterInfo parameterInfoFromDeviceModel = Utility.GetParameterInfoFromDeviceModel<SettingParameterInfo>(deviceParameterService.RootDeviceModel, scopeType, deviceName, parameterTreePath);
 
                     if (parameterInfoFromDeviceModel != null)
                     {
@@ -160,7 +160,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                     }
                 }
 
-                bParameterDeviceNamesList = false;
+                bParameterDeviceNamesListUpdated = false;
                 bParametersListUpdated = false;
                 bParametersValuesUpdated = false;
             }
@@ -193,7 +193,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                     // just keep empty in case no exception fom the service.
                 }
 
-                SettingParameterInfo parameterInfoFromDeviceModel = (SettingParameterInfo)Utility.GetParameterInfoFromDeviceModel<SettingParameterInfo>(deviceParameterService.RootDeviceModel, scopeType, deviceName, parameterTreePath);
+                SettingParameterInfo parameterInfoFromDeviceModel = Utility.GetParameterInfoFromDeviceModel<SettingParameterInfo>(deviceParameterService.RootDeviceModel, scopeType, deviceName, parameterTreePath);
 
                 if (parameterInfoFromDeviceModel != null)
                 {

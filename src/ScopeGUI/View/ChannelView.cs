@@ -185,12 +185,12 @@ namespace ScopeGUI.View
         }
 
         /// <inheritdoc />
-        public void SelectTrace(string path, string model, string traceId)
+        public void SelectTrace(string path, string deviceName, string traceId)
         {
             foreach (ListViewItem item in this.Parameters.Items)
             {
                 ParameterInfo info = (ParameterInfo)item.Tag;
-                item.Selected = info.Path == path && info.DeviceName == model;
+                item.Selected = info.Path == path && info.DeviceName == deviceName;
             }
         }
 

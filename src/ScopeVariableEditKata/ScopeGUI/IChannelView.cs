@@ -44,9 +44,9 @@ namespace ScopeGUI.IView {
         /// Selects the trace
         /// </summary>
         /// <param name="path">The scope object path</param>
-        /// <param name="model">The scope model</param>
+        /// <param name="deviceName">The device name</param>
         /// <param name="traceId">The trace id</param>
-        void SelectTrace(string path, string model, string traceId);
+        void SelectTrace(string path, string deviceName, string traceId);
         /// <summary>
         /// Changes the trace display to time axis or frequency axis
         /// </summary>

@@ -399,7 +399,6 @@ namespace ScopeGUI
 
                     int startIndex = 1;
                     int saveIndex = 2;
-                    int count = 1;
                     foreach (TraceData item in list)
                     {
                         if ((item.Type != TraceType.Free) && item.RealData.Count != 0)
@@ -413,7 +412,6 @@ namespace ScopeGUI
                             worksheet.Range[10, saveIndex].Text = string.IsNullOrEmpty(item.AxisLabelY) ? string.Format(Resources.Export_Value1, item.AxisLabelY) : string.Format(Resources.Export_Value, item.AxisLabelY);
                             
                             int tempIndex = 11;
-                            count++;
                             foreach (KeyValuePair<double, double> point in item.RealData)
                             {
                                 worksheet.Range[tempIndex, startIndex].Text = point.Key.ToString();

@@ -133,8 +133,8 @@ namespace ScopeGUI.Architecture
                 return false;
             }
             IGroup scopeGroup = deviceParameterModel.GetGroup("Scope");
-            IGroup scopeTypeG = scopeGroup.GetSubgroup(scopeType.ToString());
-            if (scopeTypeG == null)
+            IGroup scopeTypeGroup = scopeGroup.GetSubgroup(scopeType.ToString());
+            if (scopeTypeGroup == null)
             {
                 return false;
             }
@@ -148,15 +148,15 @@ namespace ScopeGUI.Architecture
 
             if (scopeType == ScopeType.SlowScope)
             {
-                triggerParams = scopeTypeG.GetSubgroup(_GrpSlowTriggerParameters);
-                triggerGroup = scopeTypeG.GetSubgroup(_GrpSlowTrigger);
+                triggerParams = scopeTypeGroup.GetSubgroup(_GrpSlowTriggerParameters);
+                triggerGroup = scopeTypeGroup.GetSubgroup(_GrpSlowTrigger);
                 delayTrigger = triggerGroup.GetSubgroup(_GrpSlowDelay);
                 filterTrigger = triggerGroup.GetSubgroup(_GrpSlowFilter);
             }
             else
             {
-                triggerParams = scopeTypeG.GetSubgroup(_GrpFastTriggerParameters);
-                triggerGroup = scopeTypeG.GetSubgroup(_GrpFastTrigger);
+                triggerParams = scopeTypeGroup.GetSubgroup(_GrpFastTriggerParameters);
+                triggerGroup = scopeTypeGroup.GetSubgroup(_GrpFastTrigger);
                 delayTrigger = triggerGroup.GetSubgroup(_GrpFastDelay);
                 filterTrigger = triggerGroup.GetSubgroup(_GrpFastFilter);
             }
@@ -170,23 +170,23 @@ namespace ScopeGUI.Architecture
             foreach (string triggerType in (List<string>)triggerGroup.GetAttribute(_AttrType).AsObject())
             {
                 scopeConfig.FmkTriggerConditionType.GetDisplayedValueFromCode(triggerType);
-                foreach (EnumDataObject enums in scopeConfig.FmkTriggerConditionTypeList)
+                foreach (EnumDataObject enumData in scopeConfig.FmkTriggerConditionTypeList)
                 {
-                    if (enums.Id.Equals(triggerType))
+                    if (enumData.Id.Equals(triggerType))
                     {
-                        supportedTypes.Add(enums);
+                        supportedTypes.Add(enumData);
                     }
                 }
             }
 
-            foreach (string conditions in ((ListOfStringsAttribute)triggerGroup.GetAttribute(_AttrCondition)).AsList())
+            foreach (string condition in ((ListOfStringsAttribute)triggerGroup.GetAttribute(_AttrCondition)).AsList())
             {
-                scopeConfig.FmkTriggerMultiConditionLinks.GetDisplayedValueFromCode(conditions);
-                foreach (EnumDataObject enums in scopeConfig.FmkTriggerMultiConditionLinksList)
+                scopeConfig.FmkTriggerMultiConditionLinks.GetDisplayedValueFromCode(condition);
+                foreach (EnumDataObject enumData in scopeConfig.FmkTriggerMultiConditionLinksList)
                 {
-                    if (enums.Id.Equals(conditions))
+                    if (enumData.Id.Equals(condition))
                     {
-                        supportedConditions.Add(enums);
+                        supportedConditions.Add(enumData);
                     }
                 }
             }
@@ -196,11 +196,11 @@ namespace ScopeGUI.Architecture
             foreach (string trigMode in (List<string>)(triggerGroup.GetAttribute(_AttrMode).AsObject()))
             {
                 scopeConfig.FmkTriggerMode.GetDisplayedValueFromCode(trigMode);
-                foreach (EnumDataObject enums in scopeConfig.FmkTriggerModeList)
+                foreach (EnumDataObject enumData in scopeConfig.FmkTriggerModeList)
                 {
-                    if (enums.Id.Equals(trigMode))
+                    if (enumData.Id.Equals(trigMode))
                     {
-                        supportedModes.Add(enums);
+                        supportedModes.Add(enumData);
                     }
                 }
             }
@@ -208,9 +208,9 @@ namespace ScopeGUI.Architecture
 
             isTriggerDisableSupported = triggerGroup.GetAttribute(_AttrTriggerDisable).AsBoolean();
 
-            foreach (IGroup abDelay in delayTrigger.GetSubgroups())
+            foreach (IGroup delayGroup in delayTrigger.GetSubgroups())
             {
-                supportedDelayList.Add(Utility.GetRateDurationFromGroup(abDelay));
+                supportedDelayList.Add(Utility.GetRateDurationFromGroup(delayGroup));
             }
 
             foreach (IGroup filterElem in filterTrigger.GetSubgroups())

@@ -151,7 +151,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         /// Removes a device and its attributes from the used device list
         /// </summary>
         /// <param name="deviceName">The device name</param>
-        void RemovedFromUsedDevices(string deviceName);
+        void RemoveFromUsedDevices(string deviceName);
 
         #region TriggerParametersList
         /// <summary>

@@ -38,7 +38,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         private ListOfStringsAttribute modelParametersSettingsDeviceNames;
         private ListOfStringsAttribute modelParametersSettingsPaths;
         private ListOfStringsAttribute modelParametersSettingsValues;
-        private CircularQueueOfPairDoubleAttribute modeltrace;
+        private CircularQueueOfPairDoubleAttribute modelTrace;
         private UInt32EnumAttribute modelTraceType;
         private StringAttribute modelXAxisLabel;
         private StringAttribute modelYAxisLabel;
@@ -99,8 +99,8 @@ namespace ScopeGUI.Architecture.ScopeModel
                 return;
             }
 
-            this.Modeltrace.ValueChanged -= this.modeltrace_ValueChanged;
-            this.Modeltrace.ValueCleared -= this.modeltrace_ValueCleared;
+            this.ModelTrace.ValueChanged -= this.modelTrace_ValueChanged;
+            this.ModelTrace.ValueCleared -= this.modelTrace_ValueCleared;
             this.modelConfigDescription.ValueChanged -= this.modelConfigDescription_ValueChanged;
             this.modelParametersSettingsDeviceNames.ValueChanged -= this.modelParametersSettingsDeviceNames_ValueChanged;
             this.modelParametersSettingsPaths.ValueChanged -= this.modelParametersSettingsPaths_ValueChanged;
@@ -386,7 +386,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    this.modeltrace.ChangeFromString(this, value);
+                    this.modelTrace.ChangeFromString(this, value);
                 }
             }
         }
@@ -500,17 +500,17 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
         }
 
-        public CircularQueueOfPairDoubleAttribute Modeltrace
+        public CircularQueueOfPairDoubleAttribute ModelTrace
         {
-            get { return this.modeltrace; }
-            set { this.modeltrace = value; }
+            get { return this.modelTrace; }
+            set { this.modelTrace = value; }
         }
 
         /// <summary>Clears the data.</summary>
         private void ClearData()
         {
             this.data.Clear();
-            this.Modeltrace.Clear(this);
+            this.ModelTrace.Clear(this);
             this.ParameterDeviceName = string.Empty;
             this.ParameterPath = string.Empty;
             this.AxisLabelX = string.Empty;
@@ -531,7 +531,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             this.modelParameterDeviceName = (StringAttribute)this.parameter.GetAttribute("ParameterDeviceName");
             this.modelParameterPath = (StringAttribute)this.parameter.GetAttribute("ParameterPath");
             this.modelName = (StringAttribute)this.parameter.GetAttribute("Name");
-            this.Modeltrace = (CircularQueueOfPairDoubleAttribute)this.parameter.GetAttribute("Trace");
+            this.ModelTrace = (CircularQueueOfPairDoubleAttribute)this.parameter.GetAttribute("Trace");
             this.modelTraceType = (UInt32EnumAttribute)this.parameter.GetAttribute("TraceType");
             this.modelComment = (StringAttribute)this.parameter.GetAttribute("Comment");
             this.modelConfigDescription = (StringAttribute)this.parameter.GetAttribute("ConfigDescription");
@@ -549,8 +549,8 @@ namespace ScopeGUI.Architecture.ScopeModel
             }
 
             this.ReadTracePoints();
-            this.Modeltrace.ValueChanged += this.modeltrace_ValueChanged;
-            this.Modeltrace.ValueCleared += this.modeltrace_ValueCleared;
+            this.ModelTrace.ValueChanged += this.modelTrace_ValueChanged;
+            this.ModelTrace.ValueCleared += this.modelTrace_ValueCleared;
             this.type = (TraceType)(uint)this.modelTraceType.AsObject();
             this.comments = this.modelComment.Value;
             this.configDescription = this.modelConfigDescription.Value;
@@ -618,12 +618,12 @@ namespace ScopeGUI.Architecture.ScopeModel
         }
         #endregion Methods 
 
-        private void modeltrace_ValueChanged(object sender, IAttribute attribute)
+        private void modelTrace_ValueChanged(object sender, IAttribute attribute)
         {
             this.ReadTracePoints();
         }
 
-        private void modeltrace_ValueCleared(object sender, IAttribute attribute)
+        private void modelTrace_ValueCleared(object sender, IAttribute attribute)
         {
             this.ClearInternalDataPoints();
             this.TraceDataPointsCleared(this, EventArgs.Empty);
@@ -634,7 +634,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         {
             lock (this.lockObject)
             {
-                IList<PairDoubleAttribute> newPoints = this.Modeltrace.NewPoints;
+                IList<PairDoubleAttribute> newPoints = this.ModelTrace.NewPoints;
                 var dataUpdated = new Dictionary<double, double>(newPoints.Count);
                 foreach (PairDoubleAttribute point in newPoints)
                 {
@@ -653,7 +653,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
         public void ClearDataPoints()
         {
-            this.Modeltrace.Clear(this);
+            this.ModelTrace.Clear(this);
         }
 
         private void ClearInternalDataPoints()

@@ -430,7 +430,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
         /// <summary>Removes a device from the used devices.</summary>
         /// <param name="deviceName">The device name</param>
-        public void RemovedFromUsedDevices(string deviceName)
+        public void RemoveFromUsedDevices(string deviceName)
         {
             List<string> devices = this.GetUsedDevices();
             if (devices.Remove(deviceName))

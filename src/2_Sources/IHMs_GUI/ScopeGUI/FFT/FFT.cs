@@ -30,7 +30,7 @@ namespace ScopeGUI
             out_data = new Dictionary<double, double>();
 
             iOutSize = fftSetting.NumberOfPoints;
-            m_logarithm = fftSetting.FftDisplayMode == FftDisplayMode.Logarithmic ? true : false;
+            m_logarithm = fftSetting.FftDisplayMode == FftDisplayMode.Logarithmic;
             iInSize = history_data_list.Count;
 
             double[] data_real = new double[iInSize];
@@ -93,7 +93,7 @@ namespace ScopeGUI
             return true;
         }
 
-        private int psd(double[] pdft_data, double dft_Ts, int n_DataSize, WindowType n_TypeWin, int n_FFTSize, double[] pdft_FFTData, double[] pdft_frq, bool iVisual)///Visual is Logarithm in FFT (output Db/octave)
+        private int psd(double[] pdft_data, double dft_Ts, int n_DataSize, WindowType n_TypeWin, int n_FFTSize, double[] pdft_FFTData, double[] pdft_frq, bool logarithmic)///Visual is Logarithm in FFT (output Db/octave)
         {
             int i, j;
             double Sx, Sxx, Sxy, Sy, Syy;
@@ -102,8 +102,8 @@ namespace ScopeGUI
             for (i = 0; i < n_DataSize; i++)
             {
                 Sx += i;
-                Sxx += ((double)i * (double)i);
-                Sxy += ((double)i * pdft_data[i]);
+                Sxx += ((double)i * i);
+                Sxy += (i * pdft_data[i]);
                 Sy += pdft_data[i];
             }
 
@@ -240,7 +240,7 @@ namespace ScopeGUI
 
             for (i = 0; i < n_FFTSize / 2; i++)
             {
-                if (iVisual == false)
+                if (logarithmic == false)
                 {
                     pdft_FFTData[i] = pdft_FFTData[i] / (k * wins);
                 }
@@ -252,7 +252,7 @@ namespace ScopeGUI
 
             for (i = 0; i < n_FFTSize / 2; i++)
             {
-                pdft_frq[i] = (double)i / (double)n_FFTSize / dft_Ts;
+                pdft_frq[i] = (double)i / n_FFTSize / dft_Ts;
             }
 
             return PSD_OK;

@@ -19,8 +19,8 @@ namespace ScopeGUI
             }
             else
             {
-                this.StartingPoint = 0;
-                this.NumberOfPoints = 128;
+                this.StartingPoint = Architecture.Constants.FFT_STARTING_POINT;
+                this.NumberOfPoints = Architecture.Constants.FFT_NUMBER_POINT;
                 this.FftDisplayMode = FftDisplayMode.Linear;
             }
         }

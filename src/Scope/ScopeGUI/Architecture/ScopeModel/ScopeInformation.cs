@@ -119,10 +119,10 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             IConfiguration scopeConfiguration= model.GetConfiguration(scopeType.ToString());
 
-            IList<IParameter> channelsConfiguration = (scopeType == ScopeType.SlowScope ? scopeConfiguration.GetSubConfiguration("SlowChannels").GetParameters() : scopeConfiguration.GetSubConfiguration("FastChannels").GetParameters());
-            for (int index = 0; index < channelsConfiguration.Count; index++)
+            IList<IParameter> channelParameters = (scopeType == ScopeType.SlowScope ? scopeConfiguration.GetSubConfiguration("SlowChannels").GetParameters() : scopeConfiguration.GetSubConfiguration("FastChannels").GetParameters());
+            for (int index = 0; index < channelParameters.Count; index++)
             {
-                ChannelInfo channel = new ChannelInfo(scopeType, channelsConfiguration[index], servicesManager);
+                ChannelInfo channel = new ChannelInfo(scopeType, channelParameters[index], servicesManager);
                 channels.Add(channel);
             }
         }

@@ -17,7 +17,7 @@ namespace ScopeGUI.Architecture.ScopeModel
     public class TriggerCondition
     {
         private readonly string id;
-        private StringAttribute modelCondition;
+        private StringAttribute modelLinkWithNextCondition;
 
         private bool enabled;
         private BooleanAttribute modelSelected;
@@ -42,7 +42,7 @@ namespace ScopeGUI.Architecture.ScopeModel
         private string value2;
         private StringAttribute modelValue2;
         private readonly ServiceManager serviceManager;
-        private readonly ScopeType m_ScopeType;
+        private readonly ScopeType scopeType;
 
         private string value3;
         private StringAttribute modelValue3;
@@ -65,7 +65,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             this.id = parameter.Id;
             this.serviceManager = serviceManager;
-            this.m_ScopeType = scopeType;
+            this.scopeType = scopeType;
             LoadModel();
         }
 
@@ -119,7 +119,7 @@ namespace ScopeGUI.Architecture.ScopeModel
                 this.linkType = value;
 
                 // Set link attribute
-                modelCondition.Value = this.linkType != null ? this.linkType.Id : string.Empty;
+                modelLinkWithNextCondition.Value = this.linkType != null ? this.linkType.Id : string.Empty;
             }
 
             get { return this.linkType; }
@@ -305,31 +305,31 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             this.modelType = (StringAttribute)this.parameter.GetAttribute("Type");
             string key = this.modelType.AsString();
-            foreach (EnumDataObject e in conf.FmkTriggerConditionTypeList)
+            foreach (EnumDataObject conditionType in conf.FmkTriggerConditionTypeList)
             {
                 if (string.IsNullOrEmpty(key))
                 {
-                    this.type = e;
+                    this.type = conditionType;
                     break;
                 }
-                if (e.Id.Equals(key))
+                if (conditionType.Id.Equals(key))
                 {
-                    this.type = e;
+                    this.type = conditionType;
                     break;
                 }
             }
 
-            this.modelCondition = (StringAttribute)this.parameter.GetAttribute("LinkWithNextCondition");
-            foreach (EnumDataObject e1 in conf.FmkTriggerMultiConditionLinksList)
+            this.modelLinkWithNextCondition = (StringAttribute)this.parameter.GetAttribute("LinkWithNextCondition");
+            foreach (EnumDataObject link in conf.FmkTriggerMultiConditionLinksList)
             {
-                if (string.IsNullOrEmpty(this.modelCondition.Value))
+                if (string.IsNullOrEmpty(this.modelLinkWithNextCondition.Value))
                 {
-                    this.linkType = e1;
+                    this.linkType = link;
                     break;
                 }
-                if (e1.Id.Equals(this.modelCondition.Value))
+                if (link.Id.Equals(this.modelLinkWithNextCondition.Value))
                 {
-                    this.linkType = e1;
+                    this.linkType = link;
                     break;
                 }
             }
@@ -354,7 +354,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             {
                 var p = Utility.GetParameterInfoFromDeviceModel<TriggerParameterInfo>(
                     serviceManager.GetService<IDeviceParameterService>().RootDeviceModel,
-                    this.m_ScopeType,
+                    this.scopeType,
                     this.parameterDeviceName,
                     this.parameterPath);
                 if (p != null)
@@ -387,7 +387,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             this.modelParameterDeviceName.Value = string.Empty;
             this.modelParameterPath.Value = string.Empty;
-            this.modelCondition.Value = string.Empty;
+            this.modelLinkWithNextCondition.Value = string.Empty;
         }
 
         internal void ReloadParameterList(ScopeType scopeType, ServiceManager servicesManager)
@@ -508,8 +508,7 @@ namespace ScopeGUI.Architecture.ScopeModel
 
             foreach (IParameter p in this.triggerConfiguration.GetParameters())
             {
-                TriggerCondition tp = new TriggerCondition(p, this.serviceManager, this.scopeType);
-                conditions.Add(tp);
+                conditions.Add(new TriggerCondition(p, this.serviceManager, this.scopeType));
             }
         }
         #region Get/Set functions
@@ -753,8 +752,7 @@ namespace ScopeGUI.Architecture.ScopeModel
             {
                 return;
             }
-            var c = model.GetConfiguration(Constants.ScopeConfig);
-            if (c == null)
+            if (model.GetConfiguration(Constants.ScopeConfig) == null)
             {
                 return;
             }

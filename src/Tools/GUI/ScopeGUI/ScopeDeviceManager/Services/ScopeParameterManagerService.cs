@@ -243,9 +243,9 @@ namespace ScopeGUI.Services
                 if (editAttrib is IEnumerableAttribute)
                 {
                     IEnumerableAttribute enumAttr = editAttrib as IEnumerableAttribute;
-                    StringCollection onDisplayMode = result;
+                    StringCollection codeValues = result;
                     result = new StringCollection();
-                    foreach (string codeValue in onDisplayMode)
+                    foreach (string codeValue in codeValues)
                     {
                         result.Add(enumAttr.GetDisplayedValueFromCode(codeValue));
                     }

@@ -46,7 +46,7 @@ namespace ScopeGUI
         /// <summary>
         /// The unit
         /// </summary>
-        private string _Unit;
+        private string unit;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ParameterInfo"/> class.
@@ -59,15 +59,15 @@ namespace ScopeGUI
             Id = id;
             this.parameter = parameter;
             this.scopeMapping = scopeMapping;
-            var ipunit = parameter.GetAttribute(scopeMapping.UnitLabel);
-            if (ipunit != null)
+            var unitAttribute = parameter.GetAttribute(scopeMapping.UnitLabel);
+            if (unitAttribute != null)
             {
-                _Unit = ipunit.AsString();
-                ipunit.ValueChanged += attribute_ValueChanged;
+                unit = unitAttribute.AsString();
+                unitAttribute.ValueChanged += attribute_ValueChanged;
             }
             else
             {
-                _Unit = string.Empty;
+                unit = string.Empty;
             }
         }
 
@@ -91,8 +91,8 @@ namespace ScopeGUI
         {
             get
             {
-                var paramAttribName = parameter.GetAttribute(this.scopeMapping.DisplayParamAttribName);
-                return paramAttribName == null ? null : paramAttribName.AsString();
+                var attribute = parameter.GetAttribute(this.scopeMapping.DisplayParamAttribName);
+                return attribute == null ? null : attribute.AsString();
             }
         }
 
@@ -104,8 +104,8 @@ namespace ScopeGUI
         {
             get
             {
-                var paramAttribName = parameter.GetAttribute(this.scopeMapping.EditParamAttribName);
-                return paramAttribName == null ? null : paramAttribName.DataType;
+                var attribute = parameter.GetAttribute(this.scopeMapping.EditParamAttribName);
+                return attribute == null ? null : attribute.DataType;
             }
         }
 
@@ -117,8 +117,8 @@ namespace ScopeGUI
         {
             get
             {
-                var paramAttribName = parameter.GetAttribute(this.scopeMapping.LongLabel);
-                return paramAttribName == null ? string.Empty : paramAttribName.AsString();
+                var attribute = parameter.GetAttribute(this.scopeMapping.LongLabel);
+                return attribute == null ? string.Empty : attribute.AsString();
             }
         }
 
@@ -130,9 +130,9 @@ namespace ScopeGUI
         {
             get
             {
-                var paramAttribName = parameter.GetAttribute(this.scopeMapping.ShortLabel);
+                var attribute = parameter.GetAttribute(this.scopeMapping.ShortLabel);
                 
-                return paramAttribName == null ? string.Empty : paramAttribName.AsString();
+                return attribute == null ? string.Empty : attribute.AsString();
             }
         }
 
@@ -143,8 +143,8 @@ namespace ScopeGUI
         /// <returns></returns>
         public string ParameterCaption(int itemIndex)
         {
-            var paramAttribName = parameter.GetAttribute(this.scopeMapping.ParameterCaption[itemIndex]);
-            return paramAttribName == null ? string.Empty : paramAttribName.AsString();
+            var attribute = parameter.GetAttribute(this.scopeMapping.ParameterCaption[itemIndex]);
+            return attribute == null ? string.Empty : attribute.AsString();
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace ScopeGUI
         {
             get
             {
-                return _Unit;
+                return unit;
             }
         }
 
@@ -233,7 +233,7 @@ namespace ScopeGUI
         {
             if (UnitChanged != null)
             {
-                _Unit = attribute.AsString();
+                unit = attribute.AsString();
                 UnitChanged(this, new UnitChangedEventArgs(this.deviceName, this.Path, attribute.AsString()));
             }
         }

@@ -2,7 +2,6 @@ namespace ScopeGUI
 {
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.Text;
 
     using ArchitectureLayer.Architecture;
@@ -77,7 +76,7 @@ namespace ScopeGUI
         /// <summary>
         /// The Address Of Source Scope Parameter Service
         /// </summary>
-        private IScopeConfiguration scopeParameterService;
+        private IScopeConfiguration scopeConfiguration;
 
         /// <summary>
         /// The Device Parameter Service
@@ -166,12 +165,12 @@ namespace ScopeGUI
         /// <summary>
         /// Gets the address Of Source Scope Parameter Service.
         /// </summary>
-        /// <value>The scope parameter Service.</value>
+        /// <value>The scope configuration.</value>
         public IScopeConfiguration ScopeConfiguration
         {
             get
             {
-                return this.scopeParameterService;
+                return this.scopeConfiguration;
             }
         }
 
@@ -216,7 +215,7 @@ namespace ScopeGUI
         protected override void Releasing()
         {
             this.scopeController = null;
-            this.scopeParameterService = null;
+            this.scopeConfiguration = null;
             this.deviceParameterService = null;
             this.devicesTreeParametersManagerPort = null;
             this.serviceManager = null;
@@ -251,9 +250,6 @@ namespace ScopeGUI
         /// </summary>
         public override void Start()
         {
-            Stopwatch watcher = new Stopwatch();
-            watcher.Start();
-
             if (!this.BrickIsAlreadyStarted)
             {
                 if (this.devicesTreeParametersManagerPort == null)
@@ -278,9 +274,9 @@ namespace ScopeGUI
                     new DeviceScopeAttributeMapping(this);
                 this.serviceManager.RegisterService<DeviceScopeAttributeMapping>(deviceScopeAttributeMapping); 
                 
-                this.scopeParameterService = new ScopeConfiguration(this.scopeParametersManagerPort, this.kernel.GetFullAbsoluteDataPath(null, string.Empty), this.serviceManager, this.kernel);
-                this.serviceManager.RegisterService<IScopeConfiguration>(this.scopeParameterService);
-                this.scopeParameterService.LoadModel();
+                this.scopeConfiguration = new ScopeConfiguration(this.scopeParametersManagerPort, this.kernel.GetFullAbsoluteDataPath(null, string.Empty), this.serviceManager, this.kernel);
+                this.serviceManager.RegisterService<IScopeConfiguration>(this.scopeConfiguration);
+                this.scopeConfiguration.LoadModel();
                 this.deviceParameterService = new DeviceParameterService(this.devicesTreeParametersManagerPort, this.serviceManager);
                 this.deviceParameterService.OnChanged += this.deviceParameterService_OnChanged;
                 this.serviceManager.RegisterService<IDeviceParameterService>(this.deviceParameterService);
@@ -292,13 +288,13 @@ namespace ScopeGUI
 
                 if (this.deviceParameterService.DeviceModels.Count > 0)
                 {
-                    this.scopeParameterService.DtmId = this.deviceParameterService.DeviceModels[0].DeviceName;
+                    this.scopeConfiguration.DtmId = this.deviceParameterService.DeviceModels[0].DeviceName;
                     StringBuilder sb = new StringBuilder();
                     this.LoadUsedDeviceName(this.deviceParameterService.DeviceModels[0], sb);
                     if (sb.Length > 0)
                     {
                         sb.Remove(sb.Length - 1, 1);
-                        this.scopeParameterService.UsedDevices = sb.ToString();
+                        this.scopeConfiguration.UsedDevices = sb.ToString();
                     }
                 }
 
@@ -319,8 +315,8 @@ namespace ScopeGUI
         {
             if (this.scopeController != null)
             {
-                this.scopeParameterService.ReLoadModel();
-                this.deviceParameterService.SetActiveScope(this.scopeParameterService.ActiveScopeType);
+                this.scopeConfiguration.ReLoadModel();
+                this.deviceParameterService.SetActiveScope(this.scopeConfiguration.ActiveScopeType);
                 this.ManageScopeMenu();
                 this.scopeController.ReloadScopeHmi();
             }
@@ -333,8 +329,8 @@ namespace ScopeGUI
         {
             if (this.scopeController != null)
             {
-                this.scopeParameterService.ReLoadModel(true);
-                this.deviceParameterService.SetActiveScope(this.scopeParameterService.ActiveScopeType);
+                this.scopeConfiguration.ReLoadModel(true);
+                this.deviceParameterService.SetActiveScope(this.scopeConfiguration.ActiveScopeType);
                 this.ManageScopeMenu();
             }
         }

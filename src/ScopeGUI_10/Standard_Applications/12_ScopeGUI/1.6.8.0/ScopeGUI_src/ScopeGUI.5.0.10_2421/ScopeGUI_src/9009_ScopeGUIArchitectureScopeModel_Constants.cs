@@ -144,8 +144,8 @@ namespace ScopeGUI.Architecture
         public const string TRIGGERS_TYPE_FALLING_GROWING_EDGE = "FallingGrowingEdge";
         public const string TRIGGERS_TYPE_WINDOWS_OUT = "WindowsOut";
         public const string TRIGGERS_TYPE_WINDOWS_IN = "WindowsIn";
-        public const string TRIGGERS_TYPE_BINART_AND = "BinaryAnd";
-        public const string TRIGGERS_TYPE_BINART_OR = "BinaryOr";
+        public const string TRIGGERS_TYPE_BINARY_AND = "BinaryAnd";
+        public const string TRIGGERS_TYPE_BINARY_OR = "BinaryOr";
 
         public const string TRIGGER_CONDITION_AND = "And";
         public const string TRIGGER_CONDITION_OR = "Or";
