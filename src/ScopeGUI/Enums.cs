@@ -15,40 +15,6 @@ namespace ScopeGUI
         Logarithmic,
     }
 
-	public interface IDeviceParameter
-	{
-		string Id { get; }
-
-		IDeviceParameter GetChild(string theId);
-		System.Collections.Generic.Dictionary<string, IDeviceParameter> GetChilds();
-
-		IDeviceParameter Parent { get; set; }
-
-		bool AddChild(IDeviceParameter theObject);
-		bool RemoveChild(string theId);
-		void RemoveAllChild();
-	}
-
-	public interface IDevicesPMPort
-	{
-		void SetDevicesPM(tools.ITreeElement devicesPM);
-		void UnSetDevicesPM();
-	}
-
-	public interface IParameterInfo
-	{
-		string Id { get; set; }
-		string DisplayValue { get; }
-		ParametersManager.Descriptors.DataTypes.IDataType DataType { get; }
-		string LongLabel { get; }
-		string DeviceName { get; set; }
-		string Path { get; }
-		string Tooltip { get; set; }
-		string Unit { get; }
-
-		string ParameterCaption(int itemIndex);
-	}
-
     public enum ScopeStates
     {
         NONE = -1,

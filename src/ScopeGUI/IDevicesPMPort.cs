@@ -1,0 +1,8 @@
+namespace ScopeGUI
+{
+	public interface IDevicesPMPort
+	{
+		void SetDevicesPM(tools.ITreeElement devicesPM);
+		void UnSetDevicesPM();
+	}
+}
