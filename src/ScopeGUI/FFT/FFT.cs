@@ -59,7 +59,6 @@ namespace ScopeGUI
             maxX = 0;
             maxY = double.NegativeInfinity;
             out_data.Clear();
-            Dictionary<double, double> tempDictionary_data = new Dictionary<double, double>();
             for (int i = 0; i < nData; i++)
             {
                 if (xfft[i] > maxX)
@@ -72,17 +71,15 @@ namespace ScopeGUI
                     maxY = psdData[i];
                 }
 
-                if (!tempDictionary_data.ContainsKey(xfft[i]))
+                if (!out_data.ContainsKey(xfft[i]))
                 {
-                    tempDictionary_data.Add(xfft[i], psdData[i]);
+                    out_data.Add(xfft[i], psdData[i]);
                 }
                 else
                 {
-                    tempDictionary_data[xfft[i]] = psdData[i];
+                    out_data[xfft[i]] = psdData[i];
                 }
             }
-
-            out_data = tempDictionary_data;
 
             if (maxX == 0 || maxY == 0 || double.IsNegativeInfinity(maxY))
             {
